@@ -1,0 +1,24 @@
+using DevExpress.Xpf.Editors;
+
+namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.Helper
+{
+    /// <summary>
+    /// Additional ComboBox control for control template in resource dictionary
+    /// </summary>
+    public class CustomComboBoxControl : ComboBoxEdit
+    {
+        public CustomComboBoxControl()
+            : base()
+        {
+            this.EditValueChanged += new EditValueChangedEventHandler(CustomComboBoxControl_EditValueChanged);
+        }
+
+        private void CustomComboBoxControl_EditValueChanged(object sender, EditValueChangedEventArgs e)
+        {
+            // A null new value leaves the shown text as it was, so clearing the value does not
+            // blank the text; otherwise the text becomes the value's ToString().
+            if (e.NewValue != null)
+                base.Text = e.NewValue.ToString();
+        }
+    }
+}

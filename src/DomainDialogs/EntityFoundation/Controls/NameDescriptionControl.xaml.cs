@@ -1,0 +1,60 @@
+using System.Windows;
+using System.Windows.Controls;
+using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.AUTOSAR403.ARElements;
+using torneTec.SystemDesk.Entities.AUTOSAR403.DataTypes.SwDataDefPropsConditional;
+using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.GeneralTemplateClasses;
+
+namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
+{
+    /// <summary>
+    /// Interaction logic for NameDescriptionControl.xaml
+    /// </summary>
+	public partial class NameDescriptionControl : UserControl
+	{
+        /// <summary>
+        /// Starts editable and enabled. Both values are set explicitly so the change callbacks run
+        /// and push the state to the two text boxes.
+        /// </summary>
+        public NameDescriptionControl()
+		{
+            InitializeComponent();
+            SetValue(IsEnabledProperty, true);
+            SetValue(IsReadOnlyProperty, false);
+		}
+
+		public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.RegisterAttached( "IsReadOnly", typeof(bool), typeof(NameDescriptionControl), new PropertyMetadata( new PropertyChangedCallback( IsReadOnlyChanged ) ) );
+        public static readonly DependencyProperty IsEnabledProperty = DependencyProperty.RegisterAttached("IsEnabled", typeof(bool), typeof(NameDescriptionControl), new PropertyMetadata(new PropertyChangedCallback(IsEnabledChanged)));
+
+		public bool IsReadOnly
+		{
+			get { return (bool)this.GetValue( IsReadOnlyProperty ); }
+			set { this.SetValue( IsReadOnlyProperty, value ); }
+		}
+
+        public bool IsEnabled
+        {
+            get { return (bool)this.GetValue(IsEnabledProperty); }
+            set { this.SetValue(IsEnabledProperty, value); }
+        }
+
+		/// <summary>
+		/// Read-only and enabled are applied to the name and description boxes together, so the two
+		/// boxes always share the same state.
+		/// </summary>
+		private static void IsReadOnlyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
+		{
+			NameDescriptionControl control = (NameDescriptionControl)d;
+			bool newValue = (bool)e.NewValue;
+			control.txtName.IsReadOnly = newValue;
+			control.txtDescription.IsReadOnly = newValue;
+		}
+
+        private static void IsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            NameDescriptionControl control = (NameDescriptionControl)d;
+            bool newValue = (bool)e.NewValue;
+            control.txtName.IsEnabled = newValue;
+            control.txtDescription.IsEnabled = newValue;
+        }
+	}
+}
