@@ -1,0 +1,23 @@
+using System.Reflection;
+using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls;
+using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Localizable;
+using Xunit;
+
+namespace DomainDialogs.Tests
+{
+    public class LocalizableDescriptionTests
+    {
+        private static string DescriptionOf(CseCodeEnum value)
+        {
+            return typeof(CseCodeEnum).GetField(value.ToString())
+                .GetCustomAttribute<LocalizableDescriptionAttribute>().Description;
+        }
+
+        [Fact]
+        public void CseCodeShowsTheTextOfItsResourceKey()
+        {
+            Assert.Equal("\"1 µs\"", DescriptionOf(CseCodeEnum.Time_1µs));
+            Assert.Equal("Revolution", DescriptionOf(CseCodeEnum.Angel_Revolution));
+        }
+    }
+}
