@@ -6,7 +6,6 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
   using System.Windows.Controls;
   using torneTec.SystemDesk.DialogFoundationWPF.Controls;
   using DevExpress.Xpf.Editors;
-  using DevExpress.Xpf.Editors.Validation;
 
   /// <summary>
   /// Interaction logic for FormulaLanguageControl.xaml

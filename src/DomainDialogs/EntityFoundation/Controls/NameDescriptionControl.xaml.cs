@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.AUTOSAR403.ARElements;
-using torneTec.SystemDesk.Entities.AUTOSAR403.DataTypes.SwDataDefPropsConditional;
 using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.GeneralTemplateClasses;
 
 namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls

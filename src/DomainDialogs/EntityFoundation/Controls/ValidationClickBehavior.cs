@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using torneTec.SystemDesk.DialogFoundationWPF.RelayCommands;
 using System.Windows.Input;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase;

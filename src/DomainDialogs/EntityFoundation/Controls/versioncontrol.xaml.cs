@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Settings;
 
 namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
 {

@@ -1,10 +1,7 @@
 using DevExpress.Xpf.Grid.TreeList;
 using DevExpress.Xpf.Grid;
-using DevExpress.Data.Filtering.Exceptions;
 using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.GeneralTemplateClasses;
-using DevExpress.Data.Filtering;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTreeControl.ViewModels;
-using DevExpress.Xpf.Editors.Expressions;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;

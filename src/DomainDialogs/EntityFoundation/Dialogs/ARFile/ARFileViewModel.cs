@@ -6,15 +6,12 @@ using Microsoft.Win32;
 using torneTec.SystemDesk;
 using torneTec.SystemDesk.Components;
 using torneTec.SystemDesk.Core;
-using torneTec.SystemDesk.Core.Solver;
 using torneTec.SystemDesk.DialogFoundationWPF.DialogBase;
 using torneTec.SystemDesk.DialogFoundationWPF.DialogBase.Helper;
 using torneTec.SystemDesk.DialogFoundationWPF.WPFHelper;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase;
 using torneTec.SystemDesk.Entities.EntityFoundation;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
-using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Core;
-using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Helpers;
 
 namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.ARFile
 {

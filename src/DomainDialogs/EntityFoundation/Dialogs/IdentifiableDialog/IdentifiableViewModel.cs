@@ -1,13 +1,11 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using torneTec.Runtime.Utility;
 using torneTec.SystemDesk.Components;
 using torneTec.SystemDesk.Entities.AUTOSAR403.AutosarTopLevelStructure;
 using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.GeneralTemplateClasses;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using torneTec.SystemDesk.Core;
-using torneTec.SystemDesk.Entities.EntityFoundation.EntityDescriptors.Implementation;
 using torneTec.SystemDesk.Entities.EntityFoundation.EntityDescriptors;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase;
 

@@ -2,20 +2,16 @@ using System;
 using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.GeneralTemplateClasses;
 using torneTec.SystemDesk.Entities.AUTOSAR403.AutosarTopLevelStructure;
 using System.Collections.Generic;
-using torneTec.SystemDesk.DialogFoundationWPF.Controls.TreeView;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTreeControl.ViewModels;
 using System.Windows;
 using torneTec.SystemDesk.Components;
 using torneTec.SystemDesk.DialogFoundationWPF.DialogBase;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase;
 using torneTec.SystemDesk.DialogFoundationWPF.ViewModelBase;
-using torneTec.Runtime.Utility;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
-using torneTec.SystemDesk.Entities.AUTOSAR403.CommonStructure.PortInterface;
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTreeControl;
 using torneTec.SystemDesk.Entities.EntityFoundation.EntityDescriptors;
-using torneTec.SystemDesk.Entities.EntityFoundation.EntityDescriptors.Implementation;
 
 namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDialog
 {

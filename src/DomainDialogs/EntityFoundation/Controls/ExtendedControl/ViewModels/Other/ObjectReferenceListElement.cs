@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Media;
-using torneTec.SystemDesk.Core.Utilities.ServiceAccess;
 using torneTec.SystemDesk.DialogFoundationWPF.WPFHelper;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.Helper;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Base;

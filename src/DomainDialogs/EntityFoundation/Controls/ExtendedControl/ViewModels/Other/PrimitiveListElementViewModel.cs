@@ -1,8 +1,6 @@
 using System;
-using torneTec.SystemDesk.Core.Utilities.ServiceAccess;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Base;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties;
-using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.AbstractExecutionTemplateClasses;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.ViewModels;
 using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.ViewModels.Base;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation;
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Base;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties;
