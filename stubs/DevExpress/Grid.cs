@@ -1,0 +1,355 @@
+// Stand-in for DevExpress's GridControl and TableView: the grid keeps ItemsSource, Columns and View and shows the
+// view; the view is a list box whose selected row is the focused row.
+using System;
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using DevExpress.Utils;
+
+namespace DevExpress.Xpf.Grid
+{
+    /// <summary>Handles <see cref="DataViewBase.FocusedRowChanged"/>.</summary>
+    public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
+
+    /// <summary>Handles <see cref="TableView.CellValueChanging"/>.</summary>
+    public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
+
+    /// <summary>Handles <see cref="TreeListView.RowDoubleClick"/>.</summary>
+    public delegate void RowDoubleClickEventHandler(object sender, RowDoubleClickEventArgs e);
+
+    /// <summary>
+    /// The row focused before and after a change.
+    /// </summary>
+    public class FocusedRowChangedEventArgs : EventArgs
+    {
+        /// <summary>Creates the arguments.</summary>
+        public FocusedRowChangedEventArgs(object oldRow, object newRow)
+        {
+            OldRow = oldRow;
+            NewRow = newRow;
+        }
+
+        /// <summary>Gets the row focused before.</summary>
+        public object OldRow { get; private set; }
+
+        /// <summary>Gets the row focused now.</summary>
+        public object NewRow { get; private set; }
+    }
+
+    /// <summary>
+    /// Arguments of a cell value change.
+    /// </summary>
+    public class CellValueChangedEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>
+    /// A double click on a row; setting Handled stops further handling of the click.
+    /// </summary>
+    public class RowDoubleClickEventArgs : EventArgs
+    {
+        /// <summary>Creates the arguments.</summary>
+        public RowDoubleClickEventArgs(TableViewHitInfo hitInfo)
+        {
+            HitInfo = hitInfo;
+        }
+
+        /// <summary>Gets what was clicked.</summary>
+        public TableViewHitInfo HitInfo { get; private set; }
+
+        /// <summary>Gets or sets whether the click is handled.</summary>
+        public bool Handled { get; set; }
+    }
+
+    /// <summary>
+    /// The part of a view that a point falls on.
+    /// </summary>
+    public enum TableViewHitTest
+    {
+        /// <summary>Not on a row.</summary>
+        None,
+
+        /// <summary>A cell of a row.</summary>
+        RowCell,
+
+        /// <summary>The indicator at the start of a row.</summary>
+        RowIndicator
+    }
+
+    /// <summary>
+    /// What an element of a view belongs to.
+    /// </summary>
+    public class TableViewHitInfo
+    {
+        /// <summary>Creates the hit information.</summary>
+        public TableViewHitInfo(TableViewHitTest hitTest, int rowHandle)
+        {
+            HitTest = hitTest;
+            RowHandle = rowHandle;
+        }
+
+        /// <summary>Gets the part hit.</summary>
+        public TableViewHitTest HitTest { get; private set; }
+
+        /// <summary>Gets whether a row cell was hit.</summary>
+        public bool InRowCell
+        {
+            get { return HitTest == TableViewHitTest.RowCell; }
+        }
+
+        /// <summary>Gets the handle (index) of the row hit, -1 for none.</summary>
+        public int RowHandle { get; private set; }
+    }
+
+    /// <summary>
+    /// How the keyboard moves through a table view.
+    /// </summary>
+    public enum GridViewNavigationStyle
+    {
+        /// <summary>No focus moves.</summary>
+        None,
+
+        /// <summary>Focus moves by row.</summary>
+        Row
+    }
+
+    /// <summary>
+    /// How many rows or cells can be selected.
+    /// </summary>
+    public enum TableViewSelectMode
+    {
+        /// <summary>One row.</summary>
+        None,
+
+        /// <summary>Several rows.</summary>
+        Row,
+
+        /// <summary>Several cells.</summary>
+        Cell
+    }
+
+    /// <summary>
+    /// A row of a view: the item container of its list.
+    /// </summary>
+    public class GridRow : ListBoxItem
+    {
+    }
+
+    /// <summary>
+    /// The content of a row; a target for row styles.
+    /// </summary>
+    public class GridRowContent : Control
+    {
+    }
+
+    /// <summary>
+    /// The editor of a cell.
+    /// </summary>
+    public class CellEditor : Control
+    {
+    }
+
+    /// <summary>
+    /// Shared part of the views: a list box of rows whose selected item is the focused row.
+    /// </summary>
+    public abstract class DataViewBase : ListBox
+    {
+        private object focusedRow;
+
+        /// <summary>Raised when the focused row changed.</summary>
+        public event FocusedRowChangedEventHandler FocusedRowChanged;
+
+        /// <summary>Gets or sets whether the columns fill the width.</summary>
+        public bool AutoWidth { get; set; }
+
+        /// <summary>Gets or sets the focused row (a data item).</summary>
+        public object FocusedRow
+        {
+            get { return ToRow(SelectedItem); }
+            set { SelectedItem = ToItem(value); }
+        }
+
+        /// <summary>Tells which row, if any, <paramref name="d"/> lies in.</summary>
+        public TableViewHitInfo CalcHitInfo(DependencyObject d)
+        {
+            var row = d == null ? null : ContainerFromElement(this, d) as GridRow;
+            return row == null
+                ? new TableViewHitInfo(TableViewHitTest.None, -1)
+                : new TableViewHitInfo(TableViewHitTest.RowCell, ItemContainerGenerator.IndexFromContainer(row));
+        }
+
+        /// <summary>Focuses the next row, if any.</summary>
+        public void MoveNextRow()
+        {
+            if (SelectedIndex + 1 < Items.Count)
+            {
+                SelectedIndex++;
+            }
+        }
+
+        /// <summary>Focuses the previous row, if any.</summary>
+        public void MovePrevRow()
+        {
+            if (SelectedIndex > 0)
+            {
+                SelectedIndex--;
+            }
+        }
+
+        /// <summary>Shows <paramref name="source"/> as the rows; called by the owning control.</summary>
+        internal abstract void SetSource(IEnumerable source);
+
+        /// <summary>Maps a list item to its data row.</summary>
+        internal virtual object ToRow(object item)
+        {
+            return item;
+        }
+
+        /// <summary>Maps a data row to its list item.</summary>
+        internal virtual object ToItem(object row)
+        {
+            return row;
+        }
+
+        /// <summary>Makes a <see cref="GridRow"/> the container of each item.</summary>
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new GridRow();
+        }
+
+        /// <summary>Tells whether an item is a <see cref="GridRow"/> already.</summary>
+        protected override bool IsItemItsOwnContainerOverride(object item)
+        {
+            return item is GridRow;
+        }
+
+        /// <summary>Raises <see cref="FocusedRowChanged"/> when the selection moved the focused row.</summary>
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            var old = focusedRow;
+            focusedRow = FocusedRow;
+            if (!Equals(old, focusedRow))
+            {
+                FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(old, focusedRow));
+            }
+        }
+    }
+
+    /// <summary>
+    /// A flat view of a <see cref="GridControl"/>'s rows.
+    /// </summary>
+    public class TableView : DataViewBase
+    {
+        /// <summary>Raised while a cell value is edited; the stand-in edits no cells, so it keeps no handlers.</summary>
+        public event CellValueChangedEventHandler CellValueChanging
+        {
+            add { }
+            remove { }
+        }
+
+        /// <summary>Gets or sets whether the group panel is shown.</summary>
+        public bool ShowGroupPanel { get; set; }
+
+        /// <summary>Gets or sets how the keyboard moves through the view.</summary>
+        public GridViewNavigationStyle NavigationStyle { get; set; }
+
+        /// <summary>Gets or sets the style of the rows' content.</summary>
+        public Style RowStyle { get; set; }
+
+        /// <summary>Commits the open cell editor; the stand-in has none, so nothing happens.</summary>
+        public void PostEditor()
+        {
+        }
+
+        internal override void SetSource(IEnumerable source)
+        {
+            ItemsSource = source;
+        }
+    }
+
+    /// <summary>
+    /// A grid: keeps its rows, columns and view, and shows the view.
+    /// </summary>
+    public class GridControl : ContentControl
+    {
+        /// <summary>Identifies <see cref="ItemsSource"/>.</summary>
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
+            "ItemsSource",
+            typeof(object),
+            typeof(GridControl),
+            new PropertyMetadata(null, (d, e) => ((GridControl)d).View?.SetSource(e.NewValue as IEnumerable)));
+
+        /// <summary>Gets or sets the rows (an enumerable).</summary>
+        public object ItemsSource
+        {
+            get { return GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        /// <summary>Gets the columns.</summary>
+        public ObservableCollection<GridColumn> Columns { get; } = new ObservableCollection<GridColumn>();
+
+        /// <summary>Gets or sets the view, which shows the rows.</summary>
+        public TableView View
+        {
+            get
+            {
+                return Content as TableView;
+            }
+
+            set
+            {
+                Content = value;
+                value?.SetSource(ItemsSource as IEnumerable);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Base of the grid columns; holds the properties styles set.
+    /// </summary>
+    public class GridColumnBase : FrameworkContentElement
+    {
+        /// <summary>Identifies the column's read-only state.</summary>
+        public static readonly DependencyProperty ReadOnlyProperty =
+            DependencyProperty.Register("ReadOnly", typeof(bool), typeof(GridColumnBase), new PropertyMetadata(false));
+
+        /// <summary>Identifies <see cref="CellTemplate"/>.</summary>
+        public static readonly DependencyProperty CellTemplateProperty =
+            DependencyProperty.Register("CellTemplate", typeof(DataTemplate), typeof(GridColumnBase));
+
+        /// <summary>Gets or sets the template of the column's cells.</summary>
+        public DataTemplate CellTemplate
+        {
+            get { return (DataTemplate)GetValue(CellTemplateProperty); }
+            set { SetValue(CellTemplateProperty, value); }
+        }
+    }
+
+    /// <summary>
+    /// A column of a <see cref="GridControl"/>.
+    /// </summary>
+    public class GridColumn : GridColumnBase
+    {
+        /// <summary>Gets or sets the binding of the shown value.</summary>
+        public BindingBase DisplayMemberBinding { get; set; }
+
+        /// <summary>Gets or sets the header.</summary>
+        public object Header { get; set; }
+
+        /// <summary>Gets or sets whether the column can be moved.</summary>
+        public DefaultBoolean AllowMoving { get; set; }
+
+        /// <summary>Gets or sets whether the cells can be edited.</summary>
+        public DefaultBoolean AllowEditing { get; set; }
+
+        /// <summary>Gets or sets the minimum width.</summary>
+        public double MinWidth { get; set; }
+
+        /// <summary>Gets or sets the width.</summary>
+        public double Width { get; set; }
+    }
+}
