@@ -121,7 +121,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
         {
             var element = this.Descriptor;
             this.Value =
-                ViewModelCreator.CreateViewModel(this, element.GetValue, false) as IBaseElementViewModel;
+                ViewModelCreator.CreateViewModel(this, element.GetValue(), false) as IBaseElementViewModel;
             this.Descriptor.PropertyChanged += this.Descriptor_PropertyChanged;
         }
         /// <summary>
@@ -163,7 +163,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
                 }
                 var element = this.Descriptor;
                 this.Value =
-                    ViewModelCreator.CreateViewModel(this, element.GetValue, false) as IBaseElementViewModel;
+                    ViewModelCreator.CreateViewModel(this, element.GetValue(), false) as IBaseElementViewModel;
 
                 // With a new value the node is either reloaded in place or expanded; with no value
                 // it is collapsed so no empty branch stays open.

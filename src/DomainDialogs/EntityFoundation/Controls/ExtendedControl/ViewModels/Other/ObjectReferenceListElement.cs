@@ -197,9 +197,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 		/// </summary>
 		public bool HasARPath
 		{
-			// Only NoARPath counts as having no path. Ambiguous or wrong-type references still
+			// Only Undefined counts as having no path. Ambiguous or wrong-type references still
 			// have one.
-			get { return accessError != ORTargetAccessErrorKind.NoARPath; }
+			get { return accessError != ORTargetAccessErrorKind.Undefined; }
 		}
 
 		private string infoText;
@@ -214,15 +214,15 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 				// empty string.
 				switch (accessError)
 				{
-					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.Available:
+					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.Accessible:
 						return torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties.Resources.AdvancedTab_ToolTip_TargetAvailable;
-					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.ForeignTargetFile:
+					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.AUTOSARTargetDefinedButNotAvailable:
 						return torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties.Resources.AdvancedTab_ToolTip_AUTOSARTargetDefinedButNotAvailable;
 					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.WrongDestinationType:
 						return torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties.Resources.AdvancedTab_ToolTip_WrongDestinationType;
-					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.NoARPath:
+					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.Undefined:
 						return torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties.Resources.AdvancedTab_ToolTip_UndefinedReference;
-					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.AmbiguousReference:
+					case torneTec.SystemDesk.Entities.EntityFoundation.Core.ORTargetAccessErrorKind.Ambiguous:
 						return torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties.Resources.AdvancedTab_ToolTip_AmbiguousReference;
 					default:
 						return string.Empty;
