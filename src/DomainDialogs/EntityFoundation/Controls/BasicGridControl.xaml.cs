@@ -24,6 +24,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
     /// </summary>
     public partial class BasicGridControl
     {
+        /// <summary>
+        /// The context menu built for the grid when ItemsSource is set, and its entries.
+        /// </summary>
+        private ContextMenu gridContextMenu;
+        private MenuItem gridMenuItemNew, gridMenuItemDelete, gridMenuItemProperties;
+
         #region constructor
 
         public BasicGridControl()

@@ -1,5 +1,6 @@
 using System;
 using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties;
 
 namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Messages
 {
@@ -62,6 +63,11 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Messages
         public ClearCompleteListDescriptorQuestionMessage(string propertyName)
         {
             this.propertyName = propertyName;
+            ModuleName = Resources.SystemDeskComponentName;
+            // Asked with yes/no buttons so the caller can confirm the clear.
+            DialogFormat = DialogFormat.TitleBar
+                            | DialogFormat.CloseButton
+                            | DialogFormat.ButtonYesNo;
         }
     }
 }

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Windows.Input;
 using torneTec.SystemDesk.DialogFoundationWPF.ViewModelBase;
 
@@ -41,4 +44,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
 		IBaseViewModel BaseViewModel { get; set; }
 	}
 
+	/// <summary>
+	/// The grid collection over the wrappers of type T: the grid lists the wrappers and follows
+	/// the collection's changes.
+	/// </summary>
+	/// <typeparam name="T">The wrapper type the grid shows.</typeparam>
+	public interface IBaseGridCollectionViewModel<T> : IBaseGridCollectionViewModel, IEnumerable<T>, INotifyCollectionChanged, INotifyPropertyChanged
+	{
+	}
 }

@@ -87,9 +87,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                 if (value != focusedElement && value != null)
                 {
                     focusedElement = value;
-                    if (SelectionMode == SelectionMode.Default && value != null)
+                    if (SelectionMode == SelectionMode.SingleSelection && value != null)
                     {
-                        // In default mode, the focused node is the whole selection. In checkbox
+                        // In single selection mode, the focused node is the whole selection. In checkbox
                         // mode, the selection is kept by LeafElementIsSelectedChanged instead.
                         SelectedTreeElements.Clear();
                         SelectedTreeElements.Add(value);
@@ -108,7 +108,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
 
         /// <summary>
         /// Gets or sets the selection mode.
-        /// The expected values are SelectionMode.CheckboxSelection or SelectionMode.Default.
+        /// The expected values are SelectionMode.CheckboxSelection or SelectionMode.SingleSelection.
         /// </summary>
         public SelectionMode SelectionMode
         {

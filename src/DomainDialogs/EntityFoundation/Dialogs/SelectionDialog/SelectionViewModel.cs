@@ -593,8 +593,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
         protected virtual void OnElementDoubleClicked()
         {
             // In single selection a double-click does not confirm; it only takes effect in
-            // NoSelection or MultiSelection mode.
-            if (this.SelectionMode == SelectionMode.NoSelection || this.SelectionMode == SelectionMode.MultiSelection)
+            // CheckboxSelection or MultiSelection mode.
+            if (this.SelectionMode == SelectionMode.CheckboxSelection || this.SelectionMode == SelectionMode.MultiSelection)
             {
                 OnOkButtonClicked();
             }

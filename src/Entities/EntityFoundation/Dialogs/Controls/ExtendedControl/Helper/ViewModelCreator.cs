@@ -63,9 +63,9 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                     // IReferrable is checked first so that named elements get the named view model
                     // rather than the generic base one.
                     if (element is IReferrable)
-                        return new ViewModels.Base.NamedElementViewModel(rootViewModel, owner, element as IReferrable) { IsCollection = false, IsCollectionElement = isCollectionElement };
+                        return new NamedElementViewModel(rootViewModel, owner, element as IReferrable) { IsCollection = false, IsCollectionElement = isCollectionElement };
                     else
-                        return new ViewModels.Base.BaseElementViewModel<IBaseElement>(rootViewModel, owner, element as IBaseElement) { IsCollection = false, IsCollectionElement = isCollectionElement };
+                        return new BaseElementViewModel<IBaseElement>(rootViewModel, owner, element as IBaseElement) { IsCollection = false, IsCollectionElement = isCollectionElement };
                 }
                 else if(element is ObjectReferenceState && owner is IObjectReferenceOwner)
                 {

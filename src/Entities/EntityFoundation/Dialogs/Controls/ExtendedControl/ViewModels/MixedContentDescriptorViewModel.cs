@@ -116,10 +116,10 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                                                         () => { return ElementCheckResult.Empty; }));
                     }
 
-                    // Each mixed-content reference descriptor of the owner becomes its own entry,
-                    // keyed by its GUI property name; Add and GetDescriptorByName later look the
-                    // descriptor up again by that same name.
-                    foreach (var orDescriptor in OwnerElement.Descriptors.Where(x => x.IsMixedContent && (x.IsORListDescriptor || x.IsORPropertyDescriptor)))
+                    // Each mixed-content reference list descriptor of the owner becomes its own
+                    // entry, keyed by its GUI property name; Add and GetDescriptorByName later look
+                    // the descriptor up again by that same name.
+                    foreach (var orDescriptor in OwnerElement.Descriptors.Where(x => x.IsMixedContent && x.IsORListDescriptor))
                     {
                         listS.Add(
                             new CreationDelegateWrapper(
@@ -502,7 +502,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         {
             // The new string row is not yet in the descriptor; AddStringContent commits its value
             // and RemoveStringContent removes it.
-            var primitiveElement = ViewModelCreator.CreatePrimitiveViewModel(this, null, typeof(string), AddStringContent, null, RemoveStringContent);
+            var primitiveElement = ViewModelCreator.CreatePrimitiveViewModel(this, null, typeof(string), AddStringContent, null, RemoveStringContent, null);
 
             Children.Add(primitiveElement);
 
@@ -592,7 +592,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                     var type = string.IsNullOrEmpty(state.StringElement) ? state.ValueElement.GetType() : typeof(string);
                     object value = string.IsNullOrEmpty(state.StringElement) ? state.ValueElement : state.StringElement;
 
-                    return ViewModelCreator.CreatePrimitiveViewModel(this, value, type, state.ArAttribute, AddStringContent, null, RemoveStringContent);
+                    return ViewModelCreator.CreatePrimitiveViewModel(this, value, type, state.ArAttribute, AddStringContent, null, RemoveStringContent, null);
                 }
             }
             // Null is returned for entries that fit no branch; LoadChildren skips null results.
