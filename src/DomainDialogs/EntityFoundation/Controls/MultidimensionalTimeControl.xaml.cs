@@ -249,9 +249,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
             MultidimensionalTimeControl timeControl = (MultidimensionalTimeControl)d;
             bool isReadOnly = (bool)e.NewValue;
 
-            // Both inner states are set from the inverse of the read-only flag as it stands.
-            timeControl.txtCseCodeFactor.IsReadOnly = !isReadOnly;
-            timeControl.cbbCseCode.IsEnabled = isReadOnly;
+            // A read-only control gets a read-only factor and a disabled unit box.
+            timeControl.txtCseCodeFactor.IsReadOnly = isReadOnly;
+            timeControl.cbbCseCode.IsEnabled = !isReadOnly;
         }
 
         /// <summary>

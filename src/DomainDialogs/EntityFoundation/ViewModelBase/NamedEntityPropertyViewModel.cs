@@ -552,15 +552,15 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             {
                 // Try to create an URI to bind to the custom file attribute and add it to the 'new' entity
                 Uri newUri;
-                // A value that cannot be parsed as a URI is kept as an attribute with a null URI
-                // and is not rejected.
+                // A value that cannot be parsed as a URI falls back to the project root, as on an
+                // edit, so the attribute never holds a null URI.
                 try
                 {
                     newUri = new Uri(customAttributeFileViewModel.Value);
                 }
                 catch (Exception)
                 {
-                    newUri = null;
+                    newUri = new Uri(EnvironmentManager.ProjectRoot);
                 }
 
                 CustomFileAttribute newAttr = new CustomFileAttribute(customAttributeFileViewModel.Name, newUri);
@@ -606,8 +606,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                     }
                     catch (Exception)
                     {
-                        // On an edit, an unparsable value falls back to the project root, unlike
-                        // the add path, which stores null.
+                        // An unparsable value falls back to the project root.
                         newUri = new Uri(EnvironmentManager.ProjectRoot);
                     }
 
@@ -648,7 +647,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                 catch (Exception)
                 {
                     MessageBox.Show(
-                        Resources.DialogTextFileNotFound + "\n" + location,
+                        string.Format(Resources.DialogTextFileNotFound, location),
                         Resources.DialogTitleFileNotFound,
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);

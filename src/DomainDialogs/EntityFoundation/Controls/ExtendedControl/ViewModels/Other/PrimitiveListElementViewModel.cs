@@ -168,13 +168,21 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 		{
 			if (obj is PrimitiveListElementViewModel)
 			{
-				return ((PrimitiveListElementViewModel)obj).guid == this.guid || Equals(((PrimitiveListElementViewModel)obj).Value);
+				return ((PrimitiveListElementViewModel)obj).guid == this.guid || (this.currentValue != null && this.currentValue.Equals(((PrimitiveListElementViewModel)obj).Value));
 			}
 			else
 			{
 				// Compares by text, so 5 and "5" match. A null on either side never matches.
 				return this.currentValue != null && obj != null && this.currentValue.ToString() == obj.ToString();
 			}
+		}
+
+		/// <summary>
+		/// A row equals the entry it shows, so the owner can match rows to its entries.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			return ReferenceEquals(this, obj) || CompareToCollectionElement(obj);
 		}
 
 		public override int GetHashCode()

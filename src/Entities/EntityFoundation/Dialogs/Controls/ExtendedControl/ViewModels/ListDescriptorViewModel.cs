@@ -71,7 +71,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 				// The view is refreshed right after the value changes so the filter predicate
 				// reads the new text.
 				this.ElementTypesView.Refresh();
-				this.OnPropertyChanged("ElementTypeFilterValue");
+				this.OnPropertyChanged("ElementTypesFilterValue");
 				this.OnPropertyChanged("ElementTypesView");
 			}
 		}

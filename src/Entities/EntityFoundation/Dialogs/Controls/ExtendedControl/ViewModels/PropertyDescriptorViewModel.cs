@@ -61,7 +61,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 // ElementTypesFilterValue.
                 this.elementTypeFilterValue = value;
                 this.ElementTypesView.Refresh();
-                this.OnPropertyChanged("ElementTypeFilterValue");
+                this.OnPropertyChanged("ElementTypesFilterValue");
                 this.OnPropertyChanged("ElementTypesView");
             }
         }
