@@ -221,6 +221,12 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.EntityDescriptors
     {
         /// <summary>Gets the value type.</summary>
         Type ValueType { get; }
+
+        /// <summary>Checks whether the value may be added.</summary>
+        ElementCheckResult CheckAdd(object value);
+
+        /// <summary>Adds the value.</summary>
+        void Add(object value);
     }
 
     /// <summary>A property with mixed content: elements, references and strings.</summary>

@@ -29,9 +29,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Converters
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
       CseCodeEnum parsedValue;
-      // Expects the member name as a string; a non-string value makes the cast throw, and null or
-      // an unknown name gives -1.
-      if (Enum.TryParse((string)value, out parsedValue))
+      // Takes the member as Convert returns it, or its name as a string; null or an unknown name
+      // gives -1.
+      if (Enum.TryParse(System.Convert.ToString(value), out parsedValue))
       {
         return (int)parsedValue;
       }

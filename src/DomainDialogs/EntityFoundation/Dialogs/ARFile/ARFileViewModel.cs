@@ -74,7 +74,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.ARFile
         {
             SaveFileDialog dialog = new SaveFileDialog();
             // A save dialog, so the user can name a file that does not exist yet.
-            dialog.Filter = "AUTOSAR File (*arxml)|*.arxml|All files (*.*)|*.*";
+            dialog.Filter = "AUTOSAR File (*.arxml)|*.arxml|All files (*.*)|*.*";
             dialog.FileName = ARFilePath; 
             // ShowDialog returns null or false on cancel; both leave the element unchanged.
             if ((bool)(dialog.ShowDialog() ?? false))

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Base;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Other;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
+using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.Helper;
 using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.ViewModels.Base;
 using torneTec.SystemDesk.Entities.EntityFoundation.EntityDescriptors;
 using IViewModel =
@@ -49,6 +51,80 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 				this.FilteredChildCollection.SortDescriptions.Add(new SortDescription(@"Value", ListSortDirection.Ascending));
 				this.FilteredChildCollection.Refresh();
 			}
+		}
+
+		/// <summary>
+		/// Builds one row per value of the list. The rows write their values back through the
+		/// descriptor, and set SuppressPropertyChanged around that.
+		/// </summary>
+		public override void LoadChildren(bool forceReload = false)
+		{
+			if (!this.IsLoaded || forceReload)
+			{
+				if (this.Children.Count > 0)
+				{
+					this.UnLoadChildren(true);
+				}
+
+				foreach (object value in this.Descriptor)
+				{
+					this.Children.Add(this.CreateRow(value));
+				}
+
+				this.IsLoaded = true;
+				this.Sort();
+				if (this.Children.Count > 0 && !this.IsExpanded)
+				{
+					this.IsExpanded = true;
+				}
+			}
+		}
+
+		/// <summary>
+		/// A change a row made itself is already shown. Values added from elsewhere get a row; the
+		/// other changes are handled by the base, which finds a row by its value.
+		/// </summary>
+		internal override void Descriptor_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+		{
+			if (this.SuppressPropertyChanged)
+			{
+				return;
+			}
+
+			if (e.Action == NotifyCollectionChangedAction.Add && this.IsLoaded)
+			{
+				foreach (object value in e.NewItems)
+				{
+					this.Children.Add(this.CreateRow(value));
+				}
+
+				this.IsExpanded = true;
+				return;
+			}
+
+			base.Descriptor_CollectionChanged(sender, e);
+		}
+
+		/// <summary>
+		/// Adds an empty row; the value typed into it is then added to the list.
+		/// </summary>
+		public override void Add(object obj)
+		{
+			base.Add(obj);
+
+			this.Children.Add(this.CreateRow(null));
+			this.IsExpanded = true;
+		}
+
+		private ITreeViewModelElement CreateRow(object value)
+		{
+			return ViewModelCreator.CreatePrimitiveViewModel(this, value, this.ValueType, this.Descriptor.Add, this.Descriptor.CheckAdd, this.RemoveValue, this.Descriptor.CheckRemove, true);
+		}
+
+		private bool RemoveValue(object value)
+		{
+			this.Descriptor.Remove(value);
+			return true;
 		}
 
 		public override void DeleteElement(object element)

@@ -86,8 +86,12 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
     /// </summary>
     private static void AddValidationError(BaseEdit control, ValidationEventArgs validationEventArgs)
     {
-      validationEventArgs.SetError(Resources.AdvancedTab_ValueOutOfRange);
-      ((ViewModel)control.DataContext).AddValidationError("Value", Resources.AdvancedTab_ValueOutOfRange, Severity.Error);
+      // The text names the range of the data type, e.g. Int32's MinValue and MaxValue.
+      var dataType = (Type)control.GetValue(DataTypeProperty);
+      dataType = Nullable.GetUnderlyingType(dataType) ?? dataType;
+      var message = string.Format(Resources.AdvancedTab_ValueOutOfRange, dataType.GetField("MinValue").GetValue(null), dataType.GetField("MaxValue").GetValue(null));
+      validationEventArgs.SetError(message);
+      ((ViewModel)control.DataContext).AddValidationError("Value", message, Severity.Error);
       validationEventArgs.IsValid = false;
     }
 
