@@ -164,11 +164,18 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Gets or sets whether the columns fill the width.</summary>
         public bool AutoWidth { get; set; }
 
+        /// <summary>Identifies <see cref="FocusedRow"/>, which binds two-way by default.</summary>
+        public static readonly DependencyProperty FocusedRowProperty = DependencyProperty.Register(
+            "FocusedRow",
+            typeof(object),
+            typeof(DataViewBase),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DataViewBase)d).SelectedItem = ((DataViewBase)d).ToItem(e.NewValue)));
+
         /// <summary>Gets or sets the focused row (a data item).</summary>
         public object FocusedRow
         {
-            get { return ToRow(SelectedItem); }
-            set { SelectedItem = ToItem(value); }
+            get { return GetValue(FocusedRowProperty); }
+            set { SetValue(FocusedRowProperty, value); }
         }
 
         /// <summary>Tells which row, if any, <paramref name="d"/> lies in.</summary>
@@ -230,7 +237,8 @@ namespace DevExpress.Xpf.Grid
         {
             base.OnSelectionChanged(e);
             var old = focusedRow;
-            focusedRow = FocusedRow;
+            focusedRow = ToRow(SelectedItem);
+            SetCurrentValue(FocusedRowProperty, focusedRow);
             if (!Equals(old, focusedRow))
             {
                 FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(old, focusedRow));

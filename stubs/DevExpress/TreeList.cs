@@ -1,5 +1,6 @@
 // Stand-in for DevExpress's TreeListControl and TreeListView: the view builds one TreeListNode per item of its
-// control's ItemsSource (top level only), keeps the focused node and raises the node events on expand and collapse.
+// control's ItemsSource (with child nodes along ChildNodesPath), keeps the focused node and raises the node events on
+// expand and collapse.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,6 +50,9 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Gets or sets whether the action goes ahead.</summary>
         public bool Allow { get; set; }
     }
+
+    /// <summary>Handles selection changes of a tree list.</summary>
+    public delegate void TreeListSelectionChangedEventHandler(object sender, TreeListSelectionChangedEventArgs e);
 
     /// <summary>
     /// Arguments of a selection change in a tree list.
@@ -177,6 +181,12 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Raised on a double click on a row.</summary>
         public event RowDoubleClickEventHandler RowDoubleClick;
 
+        /// <summary>Raised when the selected rows changed.</summary>
+        public new event TreeListSelectionChangedEventHandler SelectionChanged;
+
+        /// <summary>Gets or sets the name of the property that holds a row's child rows.</summary>
+        public string ChildNodesPath { get; set; }
+
         /// <summary>Gets the top-level nodes.</summary>
         public List<TreeListNode> Nodes { get; private set; }
 
@@ -251,7 +261,7 @@ namespace DevExpress.Xpf.Grid
 
         internal override void SetSource(IEnumerable source)
         {
-            Nodes = source == null ? new List<TreeListNode>() : source.Cast<object>().Select(item => new TreeListNode(item)).ToList();
+            Nodes = source == null ? new List<TreeListNode>() : source.Cast<object>().Select(CreateNode).ToList();
             for (int i = 0; i < Nodes.Count; i++)
             {
                 Nodes[i].RowHandle = i;
@@ -271,6 +281,13 @@ namespace DevExpress.Xpf.Grid
             return GetNodeByContent(row);
         }
 
+        /// <summary>Raises <see cref="SelectionChanged"/> after the list's own selection handling.</summary>
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            SelectionChanged?.Invoke(this, new TreeListSelectionChangedEventArgs());
+        }
+
         /// <summary>Makes the data provider; derived views can supply their own.</summary>
         protected virtual TreeListDataProvider CreateDataProvider()
         {
@@ -288,6 +305,19 @@ namespace DevExpress.Xpf.Grid
                 RowDoubleClick(this, args);
                 e.Handled |= args.Handled;
             }
+        }
+
+        private TreeListNode CreateNode(object item)
+        {
+            var node = new TreeListNode(item);
+            var property = item == null || string.IsNullOrEmpty(ChildNodesPath) ? null : item.GetType().GetProperty(ChildNodesPath);
+            var children = property == null ? null : property.GetValue(item) as IEnumerable;
+            if (children != null)
+            {
+                node.Nodes.AddRange(children.Cast<object>().Select(CreateNode));
+            }
+
+            return node;
         }
 
         private IEnumerable<TreeListNode> AllNodes()

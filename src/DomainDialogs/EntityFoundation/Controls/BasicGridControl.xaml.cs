@@ -35,8 +35,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         public BasicGridControl()
         {
             InitializeComponent();
-            // These set the starting state through the property callbacks, so button visibility
-            // matches the defaults before any binding applies.
+            // These set the starting state through the property callbacks. The false values equal
+            // the registered defaults and run no callback, so the XAML starts those buttons collapsed.
             SetValue(IsEnabledProperty, true);
             SetValue(ShowNewButtonProperty, true);
             SetValue(ShowDeleteButtonProperty, true);
@@ -473,11 +473,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         #region events
 
         /// <summary>
-        /// Keeps the view model's selection in step with the focused grid row. Sources that are not
-        /// view models are not told.
+        /// Keeps SelectedObject and the view model's selection in step with the focused grid row.
+        /// Sources that are not view models are not told.
         /// </summary>
         private void FocusedRowChanged(object sender, FocusedRowChangedEventArgs e)
         {
+            SelectedObject = e.NewRow;
             if (ItemsSource is IBaseGridCollectionViewModel)
                 (this.ItemsSource as IBaseGridCollectionViewModel).SelectedElement = e.NewRow;
         }

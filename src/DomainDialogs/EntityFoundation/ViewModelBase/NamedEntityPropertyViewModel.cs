@@ -725,6 +725,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             }
 
             CustomStringAttributeView customStringAttributeView = new CustomStringAttributeView();
+            customStringAttributeView.Owner = Dialog;
 
             if (this.SelectedCustomStringAttribute != null)
             {

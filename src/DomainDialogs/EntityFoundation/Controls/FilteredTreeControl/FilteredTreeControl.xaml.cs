@@ -207,14 +207,26 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
             treeListControl.EndDataUpdate();
         }
 
+        /// <summary>
+        /// Runs ElementDoubleClicked with the focused row, as a button would: only while it can run.
+        /// </summary>
+        private void treeListView_RowDoubleClick(object sender, RowDoubleClickEventArgs e)
+        {
+            if (ElementDoubleClicked != null && ElementDoubleClicked.CanExecute(treeListView.FocusedRow))
+            {
+                ElementDoubleClicked.Execute(treeListView.FocusedRow);
+            }
+        }
+
         private void EditValueChanged(object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
         {
             DevExpress.Xpf.Editors.CheckEdit control = sender as DevExpress.Xpf.Editors.CheckEdit;
             // Only reacts to a click on the checkbox under the mouse. Changes that come from the
             // IsSelected binding, such as the Space key, do not call SelectionChanged a second
-            // time.
+            // time. Like the Space key, the click marks the row itself before passing it on.
             if (control != null && treeListView.FocusedRow is ITreeElementViewModel && control.IsHitTestVisible && control.IsMouseOver)
             {
+                ((ITreeElementViewModel)treeListView.FocusedRow).IsSelected = (bool)e.NewValue;
                 ((ITreeElementViewModel)treeListView.FocusedRow).SelectionChanged((bool)e.NewValue);
             }
         }

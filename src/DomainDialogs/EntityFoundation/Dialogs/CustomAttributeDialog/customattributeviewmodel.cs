@@ -154,8 +154,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.CustomAttri
             }
             if (customAttribute as CustomFileAttribute != null)
             {
-                // AbsolutePath of the Uri is shown, which can be escaped, unlike a raw file path.
-                Value = (customAttribute as CustomFileAttribute).FileAttributeValue.AbsolutePath;
+                // The location as given, as the grid and Open show it, so OK parses it back unchanged.
+                Value = (customAttribute as CustomFileAttribute).FileAttributeValue.OriginalString;
             }
 
             bool? result = this.dialog.ShowDialog();
