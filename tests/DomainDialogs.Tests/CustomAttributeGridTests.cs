@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls;
@@ -62,6 +63,27 @@ namespace DomainDialogs.Tests
             package.CustomStringAttributes.TryRemove(package.CustomStringAttributes.First());
             grid.Refresh();
             Assert.Equal("B", grid.Single().StringAttributeName);
+        }
+
+        [Fact]
+        public void NewCreatesTheTypeNamedByTheCommandElseTheSelectedOne()
+        {
+            MultiGridCollectionViewModel<CustomStringAttribute, StringAttributeWrapper>.AddNewElement create = type =>
+            {
+                var attribute = new CustomStringAttribute(type, "?");
+                package.CustomStringAttributes.TryAdd(attribute);
+                return attribute;
+            };
+            var grid = new MultiGridCollectionViewModel<CustomStringAttribute, StringAttributeWrapper>(
+                package.CustomStringAttributes,
+                new Dictionary<string, MultiGridCollectionViewModel<CustomStringAttribute, StringAttributeWrapper>.AddNewElement> { { "Owner", create }, { "Reviewer", create } },
+                item => (bool)package.CustomStringAttributes.TryRemove(item));
+
+            grid.NewElementCommand.Execute("Reviewer");
+            grid.NewElementCommand.Execute(null);
+
+            Assert.Equal(new[] { "Owner", "Reviewer" }, grid.NewTypesList);
+            Assert.Equal(new[] { "Reviewer", "Owner" }, grid.Select(row => row.StringAttributeName));
         }
 
         [Fact]
