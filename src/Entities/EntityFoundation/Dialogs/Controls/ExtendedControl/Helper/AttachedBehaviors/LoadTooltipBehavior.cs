@@ -20,7 +20,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             typeof(LoadTooltipBehavior),
             new UIPropertyMetadata(ToolTipChanged));
 
-    public static void SetToolTip(DependencyObject target, string value)
+    public static void SetToolTip(DependencyObject target, IDescriptionProvider value)
     {
       target.SetValue(ToolTipProperty, value);
     }
