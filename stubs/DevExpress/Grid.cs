@@ -279,16 +279,19 @@ namespace DevExpress.Xpf.Grid
     }
 
     /// <summary>
-    /// A grid: keeps its rows, columns and view, and shows the view.
+    /// Base of the grid and the tree list: keeps the rows, columns and view, and shows the view.
     /// </summary>
-    public class GridControl : ContentControl
+    /// <typeparam name="TView">The view type.</typeparam>
+    /// <typeparam name="TColumn">The column type.</typeparam>
+    public abstract class DataControlBase<TView, TColumn> : ContentControl
+        where TView : DataViewBase
     {
         /// <summary>Identifies <see cref="ItemsSource"/>.</summary>
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
             "ItemsSource",
             typeof(object),
-            typeof(GridControl),
-            new PropertyMetadata(null, (d, e) => ((GridControl)d).View?.SetSource(e.NewValue as IEnumerable)));
+            typeof(DataControlBase<TView, TColumn>),
+            new PropertyMetadata(null, (d, e) => ((DataControlBase<TView, TColumn>)d).View?.SetSource(e.NewValue as IEnumerable)));
 
         /// <summary>Gets or sets the rows (an enumerable).</summary>
         public object ItemsSource
@@ -298,14 +301,14 @@ namespace DevExpress.Xpf.Grid
         }
 
         /// <summary>Gets the columns.</summary>
-        public ObservableCollection<GridColumn> Columns { get; } = new ObservableCollection<GridColumn>();
+        public ObservableCollection<TColumn> Columns { get; } = new ObservableCollection<TColumn>();
 
         /// <summary>Gets or sets the view, which shows the rows.</summary>
-        public TableView View
+        public TView View
         {
             get
             {
-                return Content as TableView;
+                return Content as TView;
             }
 
             set
@@ -314,6 +317,13 @@ namespace DevExpress.Xpf.Grid
                 value?.SetSource(ItemsSource as IEnumerable);
             }
         }
+    }
+
+    /// <summary>
+    /// A grid of rows in a table view.
+    /// </summary>
+    public class GridControl : DataControlBase<TableView, GridColumn>
+    {
     }
 
     /// <summary>

@@ -104,42 +104,10 @@ namespace DevExpress.Xpf.Grid
     }
 
     /// <summary>
-    /// A tree list: keeps its items, columns and view, and shows the view.
+    /// A tree list: its top-level items, columns and view.
     /// </summary>
-    public class TreeListControl : ContentControl
+    public class TreeListControl : DataControlBase<TreeListView, TreeListColumn>
     {
-        /// <summary>Identifies <see cref="ItemsSource"/>.</summary>
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
-            "ItemsSource",
-            typeof(object),
-            typeof(TreeListControl),
-            new PropertyMetadata(null, (d, e) => ((TreeListControl)d).View?.SetSource(e.NewValue as IEnumerable)));
-
-        /// <summary>Gets or sets the top-level items (an enumerable).</summary>
-        public object ItemsSource
-        {
-            get { return GetValue(ItemsSourceProperty); }
-            set { SetValue(ItemsSourceProperty, value); }
-        }
-
-        /// <summary>Gets the columns.</summary>
-        public ObservableCollection<TreeListColumn> Columns { get; } = new ObservableCollection<TreeListColumn>();
-
-        /// <summary>Gets or sets the view, which shows the nodes.</summary>
-        public TreeListView View
-        {
-            get
-            {
-                return Content as TreeListView;
-            }
-
-            set
-            {
-                Content = value;
-                value?.SetSource(ItemsSource as IEnumerable);
-            }
-        }
-
         /// <summary>Starts a batch of data changes; the stand-in applies changes at once, so nothing waits.</summary>
         public void BeginDataUpdate()
         {
