@@ -23,7 +23,7 @@ namespace DomainDialogs.Example
             var package = new ARPackage(root, "Signals", "The signals of the example ECU");
             package.CustomStringAttributes.TryAdd(new CustomStringAttribute("Owner", "Team A"));
             package.CustomFileAttributes.TryAdd(new CustomFileAttribute("Specification", new Uri(Path.GetFullPath("Signals.pdf"))));
-            var file = new ARFile(root, "SignalsFile", new Uri("Signals.arxml", UriKind.Relative));
+            var file = new ARFile(root, new Uri("Signals.arxml", UriKind.Relative));
 
             // The dialog manager finds ARPackageViewModel and ARFileViewModel by their
             // EntityTypeAttributeWPF.

@@ -75,11 +75,11 @@ namespace torneTec.SystemDesk.InMemoryModel
     }
 
     /// <summary>An AUTOSAR file with a location; the location must not be null.</summary>
-    public class ARFile : Referrable, IARFile
+    public class ARFile : BaseElement, IARFile
     {
         /// <summary>Creates a file in the owner.</summary>
-        public ARFile(BaseElement owner, string shortName, Uri uri = null)
-            : base(owner, shortName)
+        public ARFile(BaseElement owner, Uri uri = null)
+            : base(owner)
         {
             Uri = Hold("Uri", uri, u => u == null ? ElementCheckResult.Failure("The file location must not be empty.") : ElementCheckResult.Success());
         }
