@@ -194,6 +194,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
 
         private void SelectionChanged(object sender, TreeListSelectionChangedEventArgs e)
         {
+            // In checkbox mode the ticks are the selection, so picking a row keeps them.
+            if (SelectionMode == Controls.FilteredTreeControl.SelectionMode.CheckboxSelection)
+            {
+                return;
+            }
+
             // Always stores a new list, so SelectedElements never shares the grid's own
             // collection. Rows that are not ITreeElementViewModel are dropped.
             this.SetValue(FilteredTreeControl.SelectedElementsProperty, treeListView.SelectedRows.OfType<ITreeElementViewModel>().ToList());
