@@ -13,7 +13,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.BaseDialog
         /// </summary>
         public BaseView()
         {
-            // Loads the empty XAML shell, so the base dialog layout is used unchanged.
+            // Loads the XAML, whose only content is the standard entity property view.
             this.InitializeComponent();
         }
     }
