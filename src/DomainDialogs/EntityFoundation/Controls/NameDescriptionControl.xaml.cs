@@ -36,14 +36,13 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         }
 
 		/// <summary>
-		/// Read-only and enabled are applied to the name and description boxes together, so the two
-		/// boxes always share the same state.
+		/// Enabled is applied to the name and description boxes together; read-only only to the
+		/// description box, since the name box only shows the short name and is always read-only.
 		/// </summary>
 		private static void IsReadOnlyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
 		{
 			NameDescriptionControl control = (NameDescriptionControl)d;
 			bool newValue = (bool)e.NewValue;
-			control.txtName.IsReadOnly = newValue;
 			control.txtDescription.IsReadOnly = newValue;
 		}
 

@@ -11,6 +11,7 @@ using torneTec.SystemDesk.DialogFoundationWPF.DialogBase.Helper;
 using torneTec.SystemDesk.DialogFoundationWPF.ViewModelBase;
 using torneTec.SystemDesk.DialogFoundationWPF.WPFHelper;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls;
+using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Properties;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl;
 using ValidationMessage = torneTec.SystemDesk.DialogFoundationWPF.DialogBase.Helper.ValidationMessage;
@@ -66,6 +67,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                 OnPropertyChanged("ValidationWarningCount");
                 OnPropertyChanged("ValidationErrorCount");
                 OnPropertyChanged("IsValid");
+                OnPropertyChanged("ValidationStatusText");
             }
         }
 
@@ -105,6 +107,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                 isValidated = value;
                 OnPropertyChanged("IsValidated");
                 OnPropertyChanged("IsValid");
+                OnPropertyChanged("ValidationStatusText");
             }
         }
 
@@ -145,6 +148,35 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         public int ValidationErrorCount
         {
             get { return ValidationMessages.Count(message => message.MessageType == Severity.Error); }
+        }
+
+        /// <summary>
+        /// The outcome of the last validation run for the validation bar: failed on any error, else
+        /// validated with warnings, with infos or without messages; empty before the first run.
+        /// </summary>
+        public string ValidationStatusText
+        {
+            get
+            {
+                if (!IsValidated)
+                {
+                    return string.Empty;
+                }
+
+                if (ValidationErrorCount > 0)
+                {
+                    return Resources.NamedEntityPropertyViewControlValidationErrorText;
+                }
+
+                if (ValidationWarningCount > 0)
+                {
+                    return Resources.NamedEntityPropertyViewControlValidationWarningText;
+                }
+
+                return ValidationInfoCount > 0
+                    ? Resources.NamedEntityPropertyViewControlValidationInfoText
+                    : Resources.NamedEntityPropertyViewControlValidationValidText;
+            }
         }
 
         public ICommand ValidateCommand

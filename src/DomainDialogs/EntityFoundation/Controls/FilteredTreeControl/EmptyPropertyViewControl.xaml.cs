@@ -14,8 +14,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
         /// </summary>
         public EmptyPropertyViewControl()
         {
-            // The markup defines no content, so this control shows a blank area in place of a
-            // property view.
+            // The markup only says that there is no selection, in place of a property view.
             InitializeComponent();
         }
     }
