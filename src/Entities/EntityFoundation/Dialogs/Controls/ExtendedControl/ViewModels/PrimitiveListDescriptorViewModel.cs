@@ -106,12 +106,14 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 		}
 
 		/// <summary>
-		/// Adds an empty row; the value typed into it is then added to the list.
+		/// Adds an empty row; the value typed into it is then added to the list. The rows are loaded
+		/// first, so expanding does not reload them and drop the new row.
 		/// </summary>
 		public override void Add(object obj)
 		{
 			base.Add(obj);
 
+			this.LoadChildren();
 			this.Children.Add(this.CreateRow(null));
 			this.IsExpanded = true;
 		}
