@@ -581,7 +581,14 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 if (state.ObjectReference.AccessError != ORTargetAccessErrorKind.Important)
                 {
                     var orFRame = ViewModelCreator.CreateViewModel(this, state.ObjectReference) as ObjectReferenceListElement;
-                    orFRame.ARPathEditInfo.PossibleDests = GetDescriptorByName(state.ArAttribute).PossibleDests;
+                    // Entries of a mixed reference property have no reference list descriptor of
+                    // that name, so they keep the destinations they were created with.
+                    var orList = GetDescriptorByName(state.ArAttribute);
+                    if (orList != null)
+                    {
+                        orFRame.ARPathEditInfo.PossibleDests = orList.PossibleDests;
+                    }
+
                     orFRame.DescriptorPropertyName = state.ArAttribute;
                     return orFRame;
                 }
