@@ -320,8 +320,10 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         private void TreeView_OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
             // While a popup on the focused row is open, every key goes to the popup and none of
-            // the navigation below runs. This line assumes that a row has focus.
-            var focusedTreeViewNode = this.treeView.FocusedNode.Content as IHasPopup;
+            // the navigation below runs. Without a focused row there is no popup, and Right and
+            // Left have no node to expand or collapse.
+            var focusedRow = this.treeView.FocusedNode == null ? null : this.treeView.FocusedNode.Content;
+            var focusedTreeViewNode = focusedRow as IHasPopup;
             if (focusedTreeViewNode != null && focusedTreeViewNode.IsPopupOpened)
             {
                 return;
@@ -357,7 +359,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             // falls through to the grid, for example to move between cells.
             if (e.Key == Key.Right)
             {
-                var selectedNode = this.treeView.FocusedNode.Content as ITreeViewModelElement;
+                var selectedNode = focusedRow as ITreeViewModelElement;
                 if (selectedNode != null)
                 {
                     if (selectedNode.HasChildren)
@@ -376,7 +378,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 return;
             }
 
-            var focusedNode = this.treeView.FocusedNode.Content as ITreeViewModelElement;
+            var focusedNode = focusedRow as ITreeViewModelElement;
             // Left collapses only an expanded node that has children; otherwise the key is left to
             // the grid.
             if (focusedNode == null || !focusedNode.HasChildren || !focusedNode.IsExpanded)
