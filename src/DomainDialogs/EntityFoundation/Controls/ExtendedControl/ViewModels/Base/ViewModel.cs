@@ -290,6 +290,10 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
                     // dropped without notice.
                     throw new ArgumentOutOfRangeException("errorType");
             }
+
+            // The tree's cells read the messages through the indexer and colour warnings.
+            this.OnPropertyChanged("Item[]");
+            this.OnPropertyChanged("HasValidationWarnings");
         }
 
         /// <summary>
@@ -313,6 +317,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
             // Remove on a missing key returns false and does not throw, so no check is needed.
             this.ValidationWarnings.Remove(propertyName);
             this.ValidationInfos.Remove(propertyName);
+            this.OnPropertyChanged("Item[]");
+            this.OnPropertyChanged("HasValidationWarnings");
         }
 
         /// <summary>

@@ -299,8 +299,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                     DeleteValidationError("this");
                     OnPropertyChanged("Value");
                     OnPropertyChanged("HasARPath");
-                    // Notifies ORefState.
-                    OnPropertyChanged("ORefState");
+                    OnPropertyChanged("InfoText");
                     OnPropertyChanged("DisplayName");
                     OnPropertyChanged("ARPath");
                     OnPropertyChanged("Base");
