@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
 using System.Windows.Input;
 using DevExpress.Utils;
 using DevExpress.Xpf.Core.Native;
@@ -14,6 +16,7 @@ using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedContro
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Base;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
+using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.Helper.AttachedBehaviors;
 using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.ViewModels.Base;
 
 namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl
@@ -315,6 +318,32 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             {
                 viewModel.viewModel.DialogViewModel = dialogVM;
             }
+        }
+
+        /// <summary>
+        /// Shows a row's in-place editor, the template in the toggle's Tag, in an adorner over the
+        /// row's cell when the toggle's edit mode turns on; closing the adorner ends the edit mode.
+        /// </summary>
+        /// <param name="sender">Specifies the toggle, bound to the edit mode of the row.</param>
+        /// <param name="e">Specifies the arguments.</param>
+        private void EditModeToggle_Checked(object sender, RoutedEventArgs e)
+        {
+            var toggle = (ToggleButton)sender;
+            var cell = (FrameworkElement)toggle.TemplatedParent;
+            var editor = new ContentPresenter { Content = ((DataTemplate)toggle.Tag).LoadContent(), DataContext = toggle.DataContext };
+            var adorner = new FrameworkElementAdorner(editor, cell) { HasPopupBehavior = true };
+            adorner.Unloaded += (s, args) => toggle.SetCurrentValue(ToggleButton.IsCheckedProperty, false);
+            AdornerLayer.GetAdornerLayer(cell).Add(adorner);
+        }
+
+        /// <summary>
+        /// Removes a row's in-place editor when its edit mode ends.
+        /// </summary>
+        /// <param name="sender">Specifies the toggle, bound to the edit mode of the row.</param>
+        /// <param name="e">Specifies the arguments.</param>
+        private void EditModeToggle_Unchecked(object sender, RoutedEventArgs e)
+        {
+            AdornerBehavior.HideAdorner((FrameworkElement)((ToggleButton)sender).TemplatedParent);
         }
 
         private void TreeView_OnPreviewKeyDown(object sender, KeyEventArgs e)
