@@ -34,5 +34,18 @@ namespace DomainDialogs.Tests
             Assert.False(tree.HasValidationWarnings);
             Assert.Equal(string.Empty, tree["Value"]);
         }
+
+        [Fact]
+        public void AWarningTellsTheCellsOfItsMessageAndState()
+        {
+            var tree = new ExtendedControlViewModel();
+            var changed = new System.Collections.Generic.List<string>();
+            tree.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            tree.AddValidationError("this", "Odd", Severity.Warning);
+
+            Assert.Contains("Item[]", changed);
+            Assert.Contains("HasValidationWarnings", changed);
+        }
     }
 }
