@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
 using System.Windows.Input;
 using DevExpress.Utils;
 using DevExpress.Xpf.Core.Native;
@@ -14,6 +16,7 @@ using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedContro
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Base;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
+using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.Helper.AttachedBehaviors;
 using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.ViewModels.Base;
 
 namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl
@@ -317,11 +320,39 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             }
         }
 
+        /// <summary>
+        /// Shows a row's in-place editor, the template in the toggle's Tag, in an adorner over the
+        /// row's cell when the toggle's edit mode turns on; closing the adorner ends the edit mode.
+        /// </summary>
+        /// <param name="sender">Specifies the toggle, bound to the edit mode of the row.</param>
+        /// <param name="e">Specifies the arguments.</param>
+        private void EditModeToggle_Checked(object sender, RoutedEventArgs e)
+        {
+            var toggle = (ToggleButton)sender;
+            var cell = (FrameworkElement)toggle.TemplatedParent;
+            var editor = new ContentPresenter { Content = ((DataTemplate)toggle.Tag).LoadContent(), DataContext = toggle.DataContext };
+            var adorner = new FrameworkElementAdorner(editor, cell) { HasPopupBehavior = true };
+            adorner.Unloaded += (s, args) => toggle.SetCurrentValue(ToggleButton.IsCheckedProperty, false);
+            AdornerLayer.GetAdornerLayer(cell).Add(adorner);
+        }
+
+        /// <summary>
+        /// Removes a row's in-place editor when its edit mode ends.
+        /// </summary>
+        /// <param name="sender">Specifies the toggle, bound to the edit mode of the row.</param>
+        /// <param name="e">Specifies the arguments.</param>
+        private void EditModeToggle_Unchecked(object sender, RoutedEventArgs e)
+        {
+            AdornerBehavior.HideAdorner((FrameworkElement)((ToggleButton)sender).TemplatedParent);
+        }
+
         private void TreeView_OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
             // While a popup on the focused row is open, every key goes to the popup and none of
-            // the navigation below runs. This line assumes that a row has focus.
-            var focusedTreeViewNode = this.treeView.FocusedNode.Content as IHasPopup;
+            // the navigation below runs. Without a focused row there is no popup, and Right and
+            // Left have no node to expand or collapse.
+            var focusedRow = this.treeView.FocusedNode == null ? null : this.treeView.FocusedNode.Content;
+            var focusedTreeViewNode = focusedRow as IHasPopup;
             if (focusedTreeViewNode != null && focusedTreeViewNode.IsPopupOpened)
             {
                 return;
@@ -357,7 +388,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             // falls through to the grid, for example to move between cells.
             if (e.Key == Key.Right)
             {
-                var selectedNode = this.treeView.FocusedNode.Content as ITreeViewModelElement;
+                var selectedNode = focusedRow as ITreeViewModelElement;
                 if (selectedNode != null)
                 {
                     if (selectedNode.HasChildren)
@@ -376,7 +407,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 return;
             }
 
-            var focusedNode = this.treeView.FocusedNode.Content as ITreeViewModelElement;
+            var focusedNode = focusedRow as ITreeViewModelElement;
             // Left collapses only an expanded node that has children; otherwise the key is left to
             // the grid.
             if (focusedNode == null || !focusedNode.HasChildren || !focusedNode.IsExpanded)
