@@ -252,6 +252,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 OnPropertyChanged("Value");
                 OnPropertyChanged("DisplayName");
                 OnPropertyChanged("HasARPath");
+                OnPropertyChanged("InfoText");
                 OnPropertyChanged("ARPath");
                 OnPropertyChanged("Base");
                 OnPropertyChanged("Dest");
@@ -329,6 +330,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 DeleteValidationError("this");
                 OnPropertyChanged("Value");
                 OnPropertyChanged("HasARPath");
+                OnPropertyChanged("InfoText");
                 OnPropertyChanged("DisplayName");
                 OnPropertyChanged("ARPath");
                 OnPropertyChanged("Base");
