@@ -1,9 +1,13 @@
 // Stand-in for DevExpress's WPF editors (BaseEdit, TextEdit, ButtonEdit, ComboBoxEdit, CheckEdit): each hosts the
-// nearest WPF control, keeps its EditValue and raises EditValueChanged and Validate.
+// nearest WPF control, keeps its EditValue and raises EditValueChanged and Validate; a text edit keeps to its RegEx
+// mask, a button edit shows its buttons and a combo box edit a drop-down of its items.
 using System;
+using System.Collections;
 using System.Collections.ObjectModel;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 
 namespace DevExpress.Xpf.Editors
@@ -121,6 +125,9 @@ namespace DevExpress.Xpf.Editors
         /// <summary>Gets the error of the last validation: null when valid, else the error text (empty if none).</summary>
         public string ValidationError { get; private set; }
 
+        /// <summary>Gets or sets the hosted control that takes the keyboard focus.</summary>
+        internal UIElement Editor { get; set; }
+
         /// <summary>Raises <see cref="Validate"/> for the current value and keeps its outcome in <see cref="ValidationError"/>.</summary>
         public void DoValidate()
         {
@@ -140,16 +147,17 @@ namespace DevExpress.Xpf.Editors
         protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
         {
             base.OnGotKeyboardFocus(e);
-            var inner = Content as UIElement;
-            if (e.NewFocus == this && inner != null)
+            if (e.NewFocus == this && Editor != null)
             {
-                inner.Focus();
+                Editor.Focus();
             }
         }
     }
 
     /// <summary>
-    /// A text editor hosting a <see cref="TextBox"/>; its Text and EditValue are kept in step.
+    /// A text editor hosting a <see cref="TextBox"/>; its Text and EditValue are kept in step, except that a text
+    /// outside a RegEx mask is refused: it does not become the edit value, and the box shows the edit value again
+    /// when it loses the focus.
     /// </summary>
     public class TextEdit : BaseEdit
     {
@@ -158,14 +166,15 @@ namespace DevExpress.Xpf.Editors
         /// <summary>Creates the editor.</summary>
         public TextEdit()
         {
-            Content = box;
+            Content = Editor = box;
             box.TextChanged += (s, e) =>
             {
-                if (box.Text != AsText(EditValue))
+                if (box.Text != AsText(EditValue) && FitsMask(box.Text))
                 {
                     SetCurrentValue(EditValueProperty, box.Text);
                 }
             };
+            box.LostKeyboardFocus += (s, e) => box.Text = AsText(EditValue);
         }
 
         /// <summary>Gets or sets the shown text; a changed text becomes the edit value.</summary>
@@ -210,10 +219,11 @@ namespace DevExpress.Xpf.Editors
             set { box.AcceptsReturn = value; }
         }
 
-        /// <summary>Gets or sets the kind of <see cref="Mask"/>; the stand-in keeps it without enforcing it.</summary>
+        /// <summary>Gets or sets the kind of <see cref="Mask"/>.</summary>
         public MaskType MaskType { get; set; }
 
-        /// <summary>Gets or sets the input mask; the stand-in keeps it without enforcing it.</summary>
+        /// <summary>Gets or sets the input mask: with <see cref="MaskType"/> RegEx, a pattern that a whole non-empty
+        /// text must match.</summary>
         public string Mask { get; set; }
 
         /// <summary>Shows the new value as text, then raises the change.</summary>
@@ -231,18 +241,50 @@ namespace DevExpress.Xpf.Editors
         {
             return value == null ? string.Empty : value.ToString();
         }
+
+        private bool FitsMask(string text)
+        {
+            return MaskType != MaskType.RegEx || text.Length == 0 || Regex.IsMatch(text, "^(?:" + Mask + ")$");
+        }
     }
 
     /// <summary>
-    /// A text editor with buttons; the stand-in keeps the buttons without drawing them.
+    /// A text editor with buttons at the right of the text; the stand-in draws the buttons of <see cref="Buttons"/>
+    /// and no default button.
     /// </summary>
     public class ButtonEdit : TextEdit
     {
+        /// <summary>Creates the editor; the text box fills what the buttons leave.</summary>
+        public ButtonEdit()
+        {
+            Content = null;
+            Content = new DockPanel { Children = { Editor } };
+        }
+
         /// <summary>Gets or sets whether the default button is shown.</summary>
         public bool AllowDefaultButton { get; set; }
 
         /// <summary>Gets the buttons beside the text.</summary>
         public Collection<ButtonInfo> Buttons { get; } = new Collection<ButtonInfo>();
+
+        /// <summary>Puts <paramref name="button"/> at the right of the text, left of the buttons put there before.</summary>
+        internal void AddButton(UIElement button)
+        {
+            DockPanel.SetDock(button, Dock.Right);
+            ((DockPanel)Content).Children.Insert(0, button);
+        }
+
+        /// <summary>Draws the buttons that the markup gave.</summary>
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            foreach (var info in Buttons)
+            {
+                var button = new Button { Content = "...", Focusable = false };
+                button.Click += info.OnClick;
+                AddButton(button);
+            }
+        }
     }
 
     /// <summary>
@@ -250,13 +292,48 @@ namespace DevExpress.Xpf.Editors
     /// </summary>
     public class ButtonInfo
     {
+        /// <summary>Raised when the button is clicked.</summary>
+        public event RoutedEventHandler Click;
+
+        internal void OnClick(object sender, RoutedEventArgs e)
+        {
+            Click?.Invoke(this, e);
+        }
     }
 
     /// <summary>
-    /// A combo box editor; the stand-in is a <see cref="ButtonEdit"/> without a drop-down list.
+    /// A combo box editor: a <see cref="ButtonEdit"/> whose drop-down lists <see cref="ItemsSource"/>; a picked item
+    /// becomes the edit value.
     /// </summary>
     public class ComboBoxEdit : ButtonEdit
     {
+        /// <summary>Identifies <see cref="ItemsSource"/>.</summary>
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ComboBoxEdit));
+
+        /// <summary>Creates the editor with its drop-down button.</summary>
+        public ComboBoxEdit()
+        {
+            var list = new ComboBox { Width = 18 };
+            list.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("ItemsSource") { Source = this });
+            list.DropDownClosed += (s, e) =>
+            {
+                if (list.SelectedItem != null && !IsReadOnly)
+                {
+                    SetCurrentValue(EditValueProperty, list.SelectedItem);
+                }
+
+                list.SelectedItem = null;
+            };
+            AddButton(list);
+        }
+
+        /// <summary>Gets or sets the items of the drop-down.</summary>
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
     }
 
     /// <summary>
@@ -276,7 +353,7 @@ namespace DevExpress.Xpf.Editors
         /// <summary>Creates the editor.</summary>
         public CheckEdit()
         {
-            Content = box;
+            Content = Editor = box;
             box.Click += (s, e) => SetCurrentValue(IsCheckedProperty, box.IsChecked);
         }
 
