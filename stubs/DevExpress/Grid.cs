@@ -1,11 +1,14 @@
 // Stand-in for DevExpress's GridControl and TableView: the grid keeps ItemsSource, Columns and View and shows the
-// view; the view is a list box whose selected row is the focused row.
+// view; the view is a list box whose selected row is the focused row, each row one cell per column.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 using DevExpress.Utils;
 
 namespace DevExpress.Xpf.Grid
@@ -135,6 +138,47 @@ namespace DevExpress.Xpf.Grid
     /// </summary>
     public class GridRow : ListBoxItem
     {
+        /// <summary>Focuses the row before a cell's editor takes a plain click, as a click on any cell focuses its row.</summary>
+        protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseLeftButtonDown(e);
+            var list = ItemsControl.ItemsControlFromItemContainer(this) as ListBox;
+            if (!IsSelected && list != null && Keyboard.Modifiers == ModifierKeys.None)
+            {
+                list.SelectedItem = list.ItemContainerGenerator.ItemFromContainer(this);
+            }
+        }
+
+        /// <summary>Selects the row, but leaves a double click unhandled for the input bindings and handlers above.</summary>
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            var handled = e.Handled;
+            base.OnMouseLeftButtonDown(e);
+            if (e.ClickCount == 2)
+            {
+                e.Handled = handled;
+            }
+        }
+    }
+
+    /// <summary>
+    /// What a cell's template binds to: <c>RowData.Row</c> is the data item of the cell's row.
+    /// </summary>
+    public class GridCellData
+    {
+        internal GridCellData(object row)
+        {
+            Row = row;
+        }
+
+        /// <summary>Gets the row's data, which is this object.</summary>
+        public GridCellData RowData
+        {
+            get { return this; }
+        }
+
+        /// <summary>Gets the data item of the row.</summary>
+        public object Row { get; private set; }
     }
 
     /// <summary>
@@ -158,6 +202,13 @@ namespace DevExpress.Xpf.Grid
     {
         private object focusedRow;
 
+        /// <summary>Creates the view; rows take its width, which the columns share.</summary>
+        protected DataViewBase()
+        {
+            HorizontalContentAlignment = HorizontalAlignment.Stretch;
+            ScrollViewer.SetHorizontalScrollBarVisibility(this, ScrollBarVisibility.Disabled);
+        }
+
         /// <summary>Raised when the focused row changed.</summary>
         public event FocusedRowChangedEventHandler FocusedRowChanged;
 
@@ -178,13 +229,17 @@ namespace DevExpress.Xpf.Grid
             set { SetValue(FocusedRowProperty, value); }
         }
 
-        /// <summary>Tells which row, if any, <paramref name="d"/> lies in.</summary>
+        /// <summary>Gets or sets the owning control's columns.</summary>
+        internal IEnumerable<GridColumnBase> Columns { get; set; } = Enumerable.Empty<GridColumnBase>();
+
+        /// <summary>Tells which row, if any, <paramref name="d"/> lies in; a tree row's handle is its node's.</summary>
         public TableViewHitInfo CalcHitInfo(DependencyObject d)
         {
             var row = d == null ? null : ContainerFromElement(this, d) as GridRow;
+            var node = row == null ? null : ItemContainerGenerator.ItemFromContainer(row) as TreeListNode;
             return row == null
                 ? new TableViewHitInfo(TableViewHitTest.None, -1)
-                : new TableViewHitInfo(TableViewHitTest.RowCell, ItemContainerGenerator.IndexFromContainer(row));
+                : new TableViewHitInfo(TableViewHitTest.RowCell, node != null ? node.RowHandle : ItemContainerGenerator.IndexFromContainer(row));
         }
 
         /// <summary>Focuses the next row, if any.</summary>
@@ -218,6 +273,40 @@ namespace DevExpress.Xpf.Grid
         internal virtual object ToItem(object row)
         {
             return row;
+        }
+
+        /// <summary>Returns what the first cell of <paramref name="item"/>'s row shows; a view can add to it.</summary>
+        internal virtual UIElement FirstCell(object item, UIElement cell)
+        {
+            return cell;
+        }
+
+        /// <summary>Fills a row with one cell per column: the column's cell template over a <see cref="GridCellData"/>,
+        /// else a text bound through the column's binding or field.</summary>
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            var cells = new System.Windows.Controls.Grid();
+            foreach (var column in Columns)
+            {
+                var width = (column as GridColumn)?.Width ?? 0;
+                cells.ColumnDefinitions.Add(new ColumnDefinition { Width = width > 0 ? new GridLength(width) : new GridLength(1, GridUnitType.Star) });
+                var data = new GridCellData(ToRow(item));
+                var binding = column is GridColumn ? ((GridColumn)column).DisplayMemberBinding : new Binding("RowData.Row." + ((TreeListColumn)column).FieldName);
+                UIElement cell = new ContentPresenter { Content = data, ContentTemplate = column.CellTemplate };
+                if (column.CellTemplate == null && binding != null)
+                {
+                    var text = new TextBlock { DataContext = data, VerticalAlignment = VerticalAlignment.Center };
+                    text.SetBinding(TextBlock.TextProperty, binding);
+                    cell = text;
+                }
+
+                cell = cells.Children.Count == 0 ? FirstCell(item, cell) : cell;
+                System.Windows.Controls.Grid.SetColumn(cell, cells.Children.Count);
+                cells.Children.Add(cell);
+            }
+
+            ((GridRow)element).Content = cells;
         }
 
         /// <summary>Makes a <see cref="GridRow"/> the container of each item.</summary>
@@ -285,6 +374,7 @@ namespace DevExpress.Xpf.Grid
     /// <typeparam name="TColumn">The column type.</typeparam>
     public abstract class DataControlBase<TView, TColumn> : ContentControl
         where TView : DataViewBase
+        where TColumn : GridColumnBase
     {
         /// <summary>Identifies <see cref="ItemsSource"/>.</summary>
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
@@ -298,6 +388,12 @@ namespace DevExpress.Xpf.Grid
         {
             get { return GetValue(ItemsSourceProperty); }
             set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        /// <summary>Creates the control; a change of the columns redraws the rows.</summary>
+        protected DataControlBase()
+        {
+            Columns.CollectionChanged += (s, e) => View?.Items.Refresh();
         }
 
         /// <summary>Gets the columns.</summary>
@@ -314,7 +410,11 @@ namespace DevExpress.Xpf.Grid
             set
             {
                 Content = value;
-                value?.SetSource(ItemsSource as IEnumerable);
+                if (value != null)
+                {
+                    value.Columns = Columns;
+                    value.SetSource(ItemsSource as IEnumerable);
+                }
             }
         }
     }

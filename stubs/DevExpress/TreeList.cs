@@ -1,10 +1,12 @@
-// Stand-in for DevExpress's TreeListControl and TreeListView: the view builds one TreeListNode per item of its
-// control's ItemsSource (with child nodes along ChildNodesPath), keeps the focused node and raises the node events on
-// expand and collapse.
+// Stand-in for DevExpress's TreeListControl and TreeListView: the view keeps one TreeListNode per item of its
+// control's ItemsSource (with child nodes along ChildNodesPath), following their collection changes, lists the visible
+// nodes depth first with an expander, keeps the focused node, raises the node events on expand and collapse, and
+// filters the nodes by a criterion through its data provider.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -57,50 +59,133 @@ namespace DevExpress.Xpf.Grid
     /// <summary>
     /// Arguments of a selection change in a tree list.
     /// </summary>
-    public class TreeListSelectionChangedEventArgs : EventArgs
+    public class TreeListSelectionChangedEventArgs : RoutedEventArgs
     {
     }
 
     /// <summary>
-    /// A node of a tree list: one data item and its child nodes.
+    /// A node of a tree list: one data item and its child nodes, which follow the item's child collection.
     /// </summary>
     public class TreeListNode
     {
-        /// <summary>Creates a node for <paramref name="content"/>.</summary>
-        internal TreeListNode(object content)
+        private readonly TreeListView view;
+        private IEnumerable source;
+        private DefaultBoolean isExpandButtonVisible;
+
+        /// <summary>Creates a node for <paramref name="content"/> at the given depth (-1 for the view's root).</summary>
+        internal TreeListNode(object content, TreeListView view, int level)
         {
             Content = content;
+            this.view = view;
+            Level = level;
         }
 
         /// <summary>Gets the data item.</summary>
         public object Content { get; private set; }
 
-        /// <summary>Gets the row handle: the node's index among the top-level nodes.</summary>
+        /// <summary>Gets the row handle: a number the view gives each of its nodes.</summary>
         public int RowHandle { get; internal set; }
 
         /// <summary>Gets whether the last filter pass hid the node.</summary>
-        public bool IsFiltered { get; internal set; }
+        public bool IsFiltered
+        {
+            get { return !IsVisible; }
+        }
 
         /// <summary>Gets the child nodes.</summary>
         public List<TreeListNode> Nodes { get; } = new List<TreeListNode>();
 
-        /// <summary>Gets or sets whether the expand button is shown.</summary>
-        public DefaultBoolean IsExpandButtonVisible { get; set; }
+        /// <summary>Gets or sets whether the expand button is shown; Default shows it when the node has children.</summary>
+        public DefaultBoolean IsExpandButtonVisible
+        {
+            get
+            {
+                return isExpandButtonVisible;
+            }
+
+            set
+            {
+                isExpandButtonVisible = value;
+                ShowExpander();
+            }
+        }
 
         /// <summary>Gets or sets whether the children are shown.</summary>
         internal bool IsExpanded { get; set; }
+
+        /// <summary>Gets or sets whether the node passes the filter; each filter pass sets it.</summary>
+        internal bool IsVisible { get; set; } = true;
+
+        /// <summary>Gets the depth: 0 for a top-level node.</summary>
+        internal int Level { get; private set; }
+
+        /// <summary>Gets or sets the expand button of the node's row, null while it has none.</summary>
+        internal Button Expander { get; set; }
+
+        /// <summary>Makes the child nodes follow <paramref name="items"/> and its collection changes; null drops them.</summary>
+        internal void Follow(IEnumerable items)
+        {
+            var observed = source as INotifyCollectionChanged;
+            if (observed != null)
+            {
+                observed.CollectionChanged -= SourceChanged;
+            }
+
+            source = items;
+            observed = items as INotifyCollectionChanged;
+            if (observed != null)
+            {
+                observed.CollectionChanged += SourceChanged;
+            }
+
+            Load();
+        }
+
+        /// <summary>Shows the expand button after <see cref="IsExpandButtonVisible"/> and the expanded state.</summary>
+        internal void ShowExpander()
+        {
+            if (Expander != null)
+            {
+                var shown = IsExpandButtonVisible == DefaultBoolean.True || (IsExpandButtonVisible == DefaultBoolean.Default && Nodes.Count > 0);
+                Expander.Visibility = shown ? Visibility.Visible : Visibility.Hidden;
+                Expander.Content = IsExpanded ? "-" : "+";
+            }
+        }
+
+        private void SourceChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            Load();
+            view.Refresh();
+        }
+
+        /// <summary>Builds the child nodes from the source, keeping the nodes of items still there.</summary>
+        private void Load()
+        {
+            var old = Nodes.ToLookup(n => n.Content);
+            var kept = new HashSet<TreeListNode>();
+            Nodes.Clear();
+            foreach (var item in source == null ? Enumerable.Empty<object>() : source.Cast<object>())
+            {
+                Nodes.Add(old[item].FirstOrDefault(kept.Add) ?? view.CreateNode(item, Level + 1));
+            }
+
+            foreach (var gone in old.SelectMany(n => n).Where(n => !kept.Contains(n)))
+            {
+                gone.Follow(null);
+                view.Forget(gone);
+            }
+
+            ShowExpander();
+        }
     }
 
     /// <summary>
     /// A column of a <see cref="TreeListControl"/>.
     /// </summary>
-    public class TreeListColumn : FrameworkContentElement
+    public class TreeListColumn : GridColumnBase
     {
         /// <summary>Gets or sets the name of the shown data property.</summary>
         public string FieldName { get; set; }
-
-        /// <summary>Gets or sets the template of the column's cells.</summary>
-        public DataTemplate CellTemplate { get; set; }
     }
 
     /// <summary>
@@ -108,29 +193,41 @@ namespace DevExpress.Xpf.Grid
     /// </summary>
     public class TreeListControl : DataControlBase<TreeListView, TreeListColumn>
     {
-        /// <summary>Starts a batch of data changes; the stand-in applies changes at once, so nothing waits.</summary>
+        /// <summary>Starts a batch of data changes: the rows wait for the matching <see cref="EndDataUpdate"/>.</summary>
         public void BeginDataUpdate()
         {
+            View?.BeginDataUpdate();
         }
 
-        /// <summary>Ends a batch of data changes.</summary>
+        /// <summary>Ends a batch of data changes; the last end filters the nodes and redraws the rows.</summary>
         public void EndDataUpdate()
         {
+            View?.EndDataUpdate();
         }
     }
 
     /// <summary>
-    /// The view of a <see cref="TreeListControl"/>: a list of its nodes whose selected node is the focused one.
+    /// The view of a <see cref="TreeListControl"/>: a list of its visible nodes whose selected node is the focused one.
     /// </summary>
     public class TreeListView : DataViewBase
     {
+        /// <summary>Identifies <see cref="SelectionChanged"/>.</summary>
+        public static new readonly RoutedEvent SelectionChangedEvent = EventManager.RegisterRoutedEvent(
+            "SelectionChanged", RoutingStrategy.Direct, typeof(TreeListSelectionChangedEventHandler), typeof(TreeListView));
+
+        private readonly TreeListNode root;
+        private readonly ObservableCollection<TreeListNode> rows = new ObservableCollection<TreeListNode>();
+        private readonly Dictionary<int, TreeListNode> handles = new Dictionary<int, TreeListNode>();
         private TableViewSelectMode multiSelectMode;
+        private string filterCriterion;
+        private int nextHandle;
+        private int updates;
 
         /// <summary>Creates the view and its data provider.</summary>
         public TreeListView()
         {
-            Nodes = new List<TreeListNode>();
-            DisplayMemberPath = "Content";
+            root = new TreeListNode(null, this, -1) { IsExpanded = true };
+            ItemsSource = rows;
             DataProvider = CreateDataProvider();
         }
 
@@ -150,13 +247,36 @@ namespace DevExpress.Xpf.Grid
         public event RowDoubleClickEventHandler RowDoubleClick;
 
         /// <summary>Raised when the selected rows changed.</summary>
-        public new event TreeListSelectionChangedEventHandler SelectionChanged;
+        public new event TreeListSelectionChangedEventHandler SelectionChanged
+        {
+            add { AddHandler(SelectionChangedEvent, value); }
+            remove { RemoveHandler(SelectionChangedEvent, value); }
+        }
 
         /// <summary>Gets or sets the name of the property that holds a row's child rows.</summary>
         public string ChildNodesPath { get; set; }
 
         /// <summary>Gets the top-level nodes.</summary>
-        public List<TreeListNode> Nodes { get; private set; }
+        public List<TreeListNode> Nodes
+        {
+            get { return root.Nodes; }
+        }
+
+        /// <summary>Gets or sets the text that the first column's value of a node must contain for the node to pass
+        /// the filter (case ignored; null or empty lets every node pass); setting it filters the nodes.</summary>
+        public string FilterCriterion
+        {
+            get
+            {
+                return filterCriterion;
+            }
+
+            set
+            {
+                filterCriterion = value;
+                Refresh();
+            }
+        }
 
         /// <summary>Gets the focused node, null when none.</summary>
         public TreeListNode FocusedNode
@@ -197,7 +317,8 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Returns the node with the given row handle, null when there is none.</summary>
         public TreeListNode GetNodeByRowHandle(int rowHandle)
         {
-            return rowHandle >= 0 && rowHandle < Nodes.Count ? Nodes[rowHandle] : null;
+            TreeListNode node;
+            return handles.TryGetValue(rowHandle, out node) ? node : null;
         }
 
         /// <summary>Returns the first node whose content is <paramref name="content"/>, null when there is none.</summary>
@@ -218,24 +339,113 @@ namespace DevExpress.Xpf.Grid
             SetExpanded(GetNodeByRowHandle(rowHandle), false);
         }
 
-        /// <summary>Expands every node.</summary>
+        /// <summary>Expands every node, redrawing the rows once.</summary>
         public void ExpandAllNodes()
         {
+            BeginDataUpdate();
             foreach (var node in AllNodes().ToList())
             {
                 SetExpanded(node, true);
             }
+
+            EndDataUpdate();
         }
 
         internal override void SetSource(IEnumerable source)
         {
-            Nodes = source == null ? new List<TreeListNode>() : source.Cast<object>().Select(CreateNode).ToList();
-            for (int i = 0; i < Nodes.Count; i++)
+            root.Follow(source);
+            Refresh();
+        }
+
+        /// <summary>Holds back <see cref="Refresh"/> until the matching <see cref="EndDataUpdate"/>.</summary>
+        internal void BeginDataUpdate()
+        {
+            updates++;
+        }
+
+        /// <summary>Ends a batch begun by <see cref="BeginDataUpdate"/>; the last end refreshes.</summary>
+        internal void EndDataUpdate()
+        {
+            updates--;
+            Refresh();
+        }
+
+        /// <summary>Makes a node for <paramref name="item"/> with the next row handle, and its child nodes.</summary>
+        internal TreeListNode CreateNode(object item, int level)
+        {
+            var node = new TreeListNode(item, this, level) { RowHandle = nextHandle++ };
+            handles[node.RowHandle] = node;
+            var property = item == null || string.IsNullOrEmpty(ChildNodesPath) ? null : item.GetType().GetProperty(ChildNodesPath);
+            node.Follow(property == null ? null : property.GetValue(item) as IEnumerable);
+            return node;
+        }
+
+        /// <summary>Drops the row handle of a node that left the tree.</summary>
+        internal void Forget(TreeListNode node)
+        {
+            handles.Remove(node.RowHandle);
+        }
+
+        /// <summary>Returns the nodes shown as rows: depth first, the children of expanded nodes, no filtered node.</summary>
+        internal IEnumerable<TreeListNode> VisibleNodes()
+        {
+            var iterator = new TreeListNodeIterator(root, true);
+            iterator.MoveNext();
+            while (iterator.MoveNext())
             {
-                Nodes[i].RowHandle = i;
+                yield return iterator.Current;
+            }
+        }
+
+        /// <summary>Filters the nodes, then makes the rows the visible nodes, keeping the rows that stay.</summary>
+        internal void Refresh()
+        {
+            if (updates > 0)
+            {
+                return;
             }
 
-            ItemsSource = Nodes;
+            DataProvider.FilterNodes(root);
+            var visible = VisibleNodes().ToList();
+            var keep = new HashSet<TreeListNode>(visible);
+            for (int i = rows.Count - 1; i >= 0; i--)
+            {
+                if (!keep.Contains(rows[i]))
+                {
+                    rows.RemoveAt(i);
+                }
+            }
+
+            var shown = new HashSet<TreeListNode>(rows);
+            for (int i = 0; i < visible.Count; i++)
+            {
+                if (i == rows.Count || rows[i] != visible[i])
+                {
+                    if (shown.Contains(visible[i]))
+                    {
+                        rows.Move(rows.IndexOf(visible[i]), i);
+                    }
+                    else
+                    {
+                        rows.Insert(i, visible[i]);
+                    }
+                }
+            }
+
+            if (SelectedItem == null && FocusedRow != null)
+            {
+                SelectedItem = ToItem(FocusedRow);
+            }
+        }
+
+        /// <summary>Puts the node's expand button, indented by depth, before its first cell.</summary>
+        internal override UIElement FirstCell(object item, UIElement cell)
+        {
+            var node = (TreeListNode)item;
+            node.Expander = new Button { Width = 16, Focusable = false, Margin = new Thickness(node.Level * 16, 0, 2, 0) };
+            node.Expander.Click += (s, e) => SetExpanded(node, !node.IsExpanded);
+            node.ShowExpander();
+            return new DockPanel { Children = { node.Expander, cell } };
         }
 
         internal override object ToRow(object item)
@@ -253,7 +463,7 @@ namespace DevExpress.Xpf.Grid
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);
-            SelectionChanged?.Invoke(this, new TreeListSelectionChangedEventArgs());
+            RaiseEvent(new TreeListSelectionChangedEventArgs { RoutedEvent = SelectionChangedEvent });
         }
 
         /// <summary>Makes the data provider; derived views can supply their own.</summary>
@@ -275,28 +485,13 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        private TreeListNode CreateNode(object item)
-        {
-            var node = new TreeListNode(item);
-            var property = item == null || string.IsNullOrEmpty(ChildNodesPath) ? null : item.GetType().GetProperty(ChildNodesPath);
-            var children = property == null ? null : property.GetValue(item) as IEnumerable;
-            if (children != null)
-            {
-                node.Nodes.AddRange(children.Cast<object>().Select(CreateNode));
-            }
-
-            return node;
-        }
-
         private IEnumerable<TreeListNode> AllNodes()
         {
-            foreach (var top in Nodes)
+            var iterator = new TreeListNodeIterator(root, false);
+            iterator.MoveNext();
+            while (iterator.MoveNext())
             {
-                var iterator = new TreeListNodeIterator(top, false);
-                while (iterator.MoveNext())
-                {
-                    yield return iterator.Current;
-                }
+                yield return iterator.Current;
             }
         }
 
@@ -315,6 +510,8 @@ namespace DevExpress.Xpf.Grid
             }
 
             node.IsExpanded = expand;
+            node.ShowExpander();
+            Refresh();
             (expand ? NodeExpanded : NodeCollapsed)?.Invoke(this, new TreeListNodeEventArgs(node));
         }
     }
@@ -384,29 +581,22 @@ namespace DevExpress.Xpf.Grid.TreeList
         /// <summary>Returns the node's index among the visible rows, -1 when it is not visible.</summary>
         public int GetVisibleIndexByNode(TreeListNode node)
         {
-            var visible = new List<TreeListNode>();
-            foreach (var top in view.Nodes.Where(n => !n.IsFiltered))
-            {
-                var iterator = new TreeListNodeIterator(top, true);
-                while (iterator.MoveNext())
-                {
-                    visible.Add(iterator.Current);
-                }
-            }
-
-            return visible.IndexOf(node);
+            return view.VisibleNodes().ToList().IndexOf(node);
         }
     }
 
     /// <summary>
-    /// Supplies a tree list view's nodes and decides which pass the filter. The stand-in applies no filter of its
-    /// own, so every node passes; derived providers override the filter steps.
+    /// Supplies a tree list view's nodes and decides which pass the view's filter criterion; derived providers
+    /// override the filter steps.
     /// </summary>
     public class TreeListDataProvider
     {
+        private readonly TreeListView view;
+
         /// <summary>Creates the provider of <paramref name="view"/>.</summary>
         public TreeListDataProvider(TreeListView view)
         {
+            this.view = view;
             NodesInfo = new TreeListNodesInfo(view);
         }
 
@@ -419,12 +609,18 @@ namespace DevExpress.Xpf.Grid.TreeList
             return IsValidRowHandle(rowHandle) ? NodesInfo.GetVisibleIndexByNode(NodesInfo.GetNodeByRowHandle(rowHandle)) : -1;
         }
 
+        /// <summary>Runs a filter pass over the nodes below <paramref name="root"/>.</summary>
+        internal void FilterNodes(TreeListNode root)
+        {
+            DoFilterNodesCore(root);
+        }
+
         /// <summary>Filters the children of <paramref name="parent"/> and their descendants.</summary>
         protected virtual void DoFilterNodesCore(TreeListNode parent)
         {
             foreach (var node in parent.Nodes)
             {
-                node.IsFiltered = DoFilterNode(node);
+                node.IsVisible = !DoFilterNode(node);
                 DoFilterNodesCore(node);
             }
         }
@@ -435,10 +631,19 @@ namespace DevExpress.Xpf.Grid.TreeList
             return !CalcNodeVisibility(node);
         }
 
-        /// <summary>Returns whether <paramref name="node"/> passes the filter; with no filter, always true.</summary>
+        /// <summary>Returns whether <paramref name="node"/> passes the filter: with a criterion, whether the value of
+        /// the first column's field contains it; with none, always true.</summary>
         protected bool CalcNodeVisibility(TreeListNode node)
         {
-            return true;
+            if (string.IsNullOrEmpty(view.FilterCriterion))
+            {
+                return true;
+            }
+
+            var column = view.Columns.OfType<TreeListColumn>().FirstOrDefault();
+            var property = column == null || node.Content == null ? null : node.Content.GetType().GetProperty(column.FieldName);
+            var value = property == null ? null : property.GetValue(node.Content);
+            return value != null && value.ToString().IndexOf(view.FilterCriterion, StringComparison.CurrentCultureIgnoreCase) >= 0;
         }
 
         /// <summary>Returns whether a node has the given row handle.</summary>

@@ -83,7 +83,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                 // PropertyInfo.
                 if (nodeVisiblePICore == null)
                 {
-                    nodeVisiblePICore = typeof(TreeListNode).GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)[17];
+                    nodeVisiblePICore = typeof(TreeListNode).GetProperty("IsVisible", BindingFlags.Instance | BindingFlags.NonPublic);
                 }
                 return nodeVisiblePICore;
             }
