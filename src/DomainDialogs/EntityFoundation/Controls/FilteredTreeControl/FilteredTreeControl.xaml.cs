@@ -194,8 +194,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
 
         private void SelectionChanged(object sender, TreeListSelectionChangedEventArgs e)
         {
-            // In checkbox mode the ticks are the selection, so picking a row keeps them.
-            if (SelectionMode == Controls.FilteredTreeControl.SelectionMode.CheckboxSelection)
+            // In checkbox mode the ticks are the selection, so picking a row keeps them. The stored value is
+            // compared, not unboxed: it is still null when the first row is focused.
+            if (Equals(GetValue(SelectionModeProperty), Controls.FilteredTreeControl.SelectionMode.CheckboxSelection))
             {
                 return;
             }
@@ -203,6 +204,14 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
             // Always stores a new list, so SelectedElements never shares the grid's own
             // collection. Rows that are not ITreeElementViewModel are dropped.
             this.SetValue(FilteredTreeControl.SelectedElementsProperty, treeListView.SelectedRows.OfType<ITreeElementViewModel>().ToList());
+        }
+
+        /// <summary>
+        /// Filters the tree by the text of the filter box.
+        /// </summary>
+        private void FilterButtonClick(object sender, RoutedEventArgs e)
+        {
+            treeListView.FilterCriterion = filterTextBox.Text;
         }
 
         private void TreeViewNodeExpanding(object sender, TreeListNodeAllowEventArgs e)
