@@ -32,11 +32,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                                                  new PropertyMetadata(new PropertyChangedCallback(LabelChanged)));
 
         /// <summary>
-        /// Registered without metadata, so the default is an all-zero Version and no callback
-        /// pushes changes into the up-down editors.
+        /// The default is an all-zero Version. It binds two-way by default, so a Version built
+        /// from the editors (PartChanged) reaches the caller's binding.
         /// </summary>
         public static readonly DependencyProperty VersionProperty = DependencyProperty.RegisterAttached("Version",
-                                                 typeof(Version), typeof(VersionControl));
+                                                 typeof(Version), typeof(VersionControl),
+                                                 new FrameworkPropertyMetadata(default(Version), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         /// <summary>
         /// Hides the inherited UIElement.IsEnabled; setting it through this property only toggles
@@ -125,6 +126,21 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                 // Any non-null label, even an empty one, reopens the label column as a star-sized
                 // share.
                 versionControl.labelColumn.Width = new GridLength(1, GridUnitType.Star);
+            }
+        }
+
+        /// <summary>
+        /// A typed part arrives as text (the parts shown from Version arrive as numbers) and sets a
+        /// new Version built from the four editors; a part that is not a whole number leaves
+        /// Version as it was.
+        /// </summary>
+        private void PartChanged(object sender, EditValueChangedEventArgs e)
+        {
+            int major, minor, build, revision;
+            if (e.NewValue is string && int.TryParse(majorUpDown.Text, out major) && int.TryParse(minorUpDown.Text, out minor)
+                && int.TryParse(buildUpDown.Text, out build) && int.TryParse(revisionUpDown.Text, out revision))
+            {
+                SetCurrentValue(VersionProperty, new Version { Major = major, Minor = minor, Build = build, Revision = revision });
             }
         }
 
