@@ -311,11 +311,16 @@ namespace DevExpress.Xpf.Editors
         public static readonly DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ComboBoxEdit));
 
+        /// <summary>Identifies <see cref="ItemTemplate"/>.</summary>
+        public static readonly DependencyProperty ItemTemplateProperty =
+            DependencyProperty.Register("ItemTemplate", typeof(DataTemplate), typeof(ComboBoxEdit));
+
         /// <summary>Creates the editor with its drop-down button.</summary>
         public ComboBoxEdit()
         {
             var list = new ComboBox { Width = 18 };
             list.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("ItemsSource") { Source = this });
+            list.SetBinding(ItemsControl.ItemTemplateProperty, new Binding("ItemTemplate") { Source = this });
             list.DropDownClosed += (s, e) =>
             {
                 if (list.SelectedItem != null && !IsReadOnly)
@@ -333,6 +338,13 @@ namespace DevExpress.Xpf.Editors
         {
             get { return (IEnumerable)GetValue(ItemsSourceProperty); }
             set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        /// <summary>Gets or sets the template of the drop-down's items.</summary>
+        public DataTemplate ItemTemplate
+        {
+            get { return (DataTemplate)GetValue(ItemTemplateProperty); }
+            set { SetValue(ItemTemplateProperty, value); }
         }
     }
 

@@ -16,7 +16,9 @@ using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedContro
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Base;
 using torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
+using torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedControl.ViewModels.Other;
 using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.Helper.AttachedBehaviors;
+using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.ViewModels;
 using torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl.ViewModels.Base;
 
 namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.ExtendedControl
@@ -344,6 +346,23 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         private void EditModeToggle_Unchecked(object sender, RoutedEventArgs e)
         {
             AdornerBehavior.HideAdorner((FrameworkElement)((ToggleButton)sender).TemplatedParent);
+        }
+
+        /// <summary>
+        /// Opens the selection dialog from the button of a reference cell: a reference entry of a
+        /// list replaces its target, a reference property sets a new one.
+        /// </summary>
+        /// <param name="sender">Specifies the button info of the cell.</param>
+        /// <param name="e">Specifies the arguments; their source is the clicked button in the row.</param>
+        private void ReferenceButton_Click(object sender, RoutedEventArgs e)
+        {
+            var row = ((FrameworkElement)e.OriginalSource).DataContext;
+            var entry = row as ObjectReferenceListElement;
+            var command = entry != null ? entry.ReplaceARPathBySelectionCommand : ((ORPropertyDescriptorViewModel)row).SetCommand;
+            if (command.CanExecute(null))
+            {
+                command.Execute(null);
+            }
         }
 
         private void TreeView_OnPreviewKeyDown(object sender, KeyEventArgs e)
