@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using System.Linq;
 using System.Windows.Media;
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.GeneralTemplateClasses;
@@ -281,7 +280,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
         public Uri FileAttributeValue { get; }
     }
 
-    /// <summary>The custom attributes of an element; names are non-empty and unique.</summary>
+    /// <summary>The custom attributes of an element; names are non-empty.</summary>
     public class CustomAttributeCollection<T> : IEnumerable<T>, INotifyCollectionChanged
         where T : CustomAttribute
     {
@@ -293,12 +292,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
         /// <summary>Checks whether the attribute may be added.</summary>
         public ElementCheckResult CheckAdd(T item)
         {
-            if (string.IsNullOrEmpty(item.Name))
-            {
-                return ElementCheckResult.Failure("The attribute name must not be empty.");
-            }
-            return items.Any(x => x.Name == item.Name)
-                ? ElementCheckResult.Failure("An attribute named '" + item.Name + "' already exists.")
+            return string.IsNullOrEmpty(item.Name)
+                ? ElementCheckResult.Failure("The attribute name must not be empty.")
                 : ElementCheckResult.Success();
         }
 

@@ -36,7 +36,7 @@ namespace DomainDialogs.Tests
             grid.CollectionChanged += (sender, e) => resets += e.Action == NotifyCollectionChangedAction.Reset ? 1 : 0;
 
             grid.Add(new CustomStringAttribute("Owner", "Team A"));
-            grid.Add(new CustomStringAttribute("Owner", "Team B"));
+            grid.Add(new CustomStringAttribute(string.Empty, "Team B"));
 
             var row = Assert.Single(grid);
             Assert.Equal(new[] { "Owner", "Team A" }, new[] { row.StringAttributeName, row.StringAttributeValue });
