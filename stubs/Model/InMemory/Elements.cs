@@ -81,10 +81,21 @@ namespace torneTec.SystemDesk.InMemoryModel
         public ARFile(BaseElement owner, Uri uri = null)
             : base(owner)
         {
-            Uri = Hold("Uri", uri, u => u == null ? ElementCheckResult.Failure("The file location must not be empty.") : ElementCheckResult.Success());
+            Uri = Hold("Uri", uri, CheckUri);
         }
 
         /// <summary>Gets the file location.</summary>
         public IPropertyDescriptor<Uri> Uri { get; }
+
+        /// <summary>Returns the failed result of the location rule, if any.</summary>
+        public override IEnumerable<ElementCheckResult> Check()
+        {
+            return new[] { CheckUri(Uri.Value) }.Where(r => !r);
+        }
+
+        private static ElementCheckResult CheckUri(Uri uri)
+        {
+            return uri == null ? ElementCheckResult.Failure("The file location must not be empty.") : ElementCheckResult.Success();
+        }
     }
 }
