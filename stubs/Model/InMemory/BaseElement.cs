@@ -1,4 +1,4 @@
-// Stand-in for the host's model implementation: the base of the in-memory elements and their value holders.
+// Stand-in for the host's model implementation: the base of the in-memory elements, their value holders and descriptors.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,10 +28,16 @@ namespace torneTec.SystemDesk.InMemoryModel
         /// <summary>Gets the value.</summary>
         public T Value { get; private set; }
 
+        /// <summary>Returns the rule's result for a new value.</summary>
+        public ElementCheckResult Check(T value)
+        {
+            return rule == null ? ElementCheckResult.Success() : rule(value);
+        }
+
         /// <summary>Sets the value if the rule allows it and returns the rule's result.</summary>
         public ElementCheckResult TrySet(T value)
         {
-            ElementCheckResult result = rule == null ? ElementCheckResult.Success() : rule(value);
+            ElementCheckResult result = Check(value);
             if (result && !Equals(Value, value))
             {
                 Value = value;
@@ -41,10 +47,11 @@ namespace torneTec.SystemDesk.InMemoryModel
         }
     }
 
-    /// <summary>An in-memory model element; it adds itself to its owner.</summary>
+    /// <summary>An in-memory model element; it adds itself to its owner and keeps the descriptors of its properties.</summary>
     public abstract class BaseElement : IBaseElement, IContainsIcons
     {
         private readonly List<BaseElement> owned = new List<BaseElement>();
+        private readonly List<IBaseDescriptor> descriptors = new List<IBaseDescriptor>();
         private readonly BaseElement owner;
 
         /// <summary>Creates the element and adds it to the owner's owned elements.</summary>
@@ -57,11 +64,11 @@ namespace torneTec.SystemDesk.InMemoryModel
         /// <summary>Raised when a property of the element changes.</summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
-        /// <summary>Gets no descriptors.</summary>
-        public IEnumerable<IBaseDescriptor> Descriptors => Enumerable.Empty<IBaseDescriptor>();
+        /// <summary>Gets the descriptors of the element's properties.</summary>
+        public IEnumerable<IBaseDescriptor> Descriptors => descriptors;
 
-        /// <summary>Gets no descriptors.</summary>
-        public IEnumerable<IBaseDescriptor> VisibleDescriptors => Enumerable.Empty<IBaseDescriptor>();
+        /// <summary>Gets the descriptors of the element's properties; all are shown.</summary>
+        public IEnumerable<IBaseDescriptor> VisibleDescriptors => descriptors;
 
         /// <summary>Gets the owned elements.</summary>
         public IEnumerable OwnedEntities => owned;
@@ -96,12 +103,38 @@ namespace torneTec.SystemDesk.InMemoryModel
             return Enumerable.Empty<ElementCheckResult>();
         }
 
-        /// <summary>Creates a value holder whose changes raise <see cref="PropertyChanged"/> under the given name.</summary>
+        /// <summary>
+        /// Creates a value holder whose changes raise <see cref="PropertyChanged"/> under the given name, and the
+        /// primitive descriptor of that name that stores into it.
+        /// </summary>
         protected ValueHolder<T> Hold<T>(string propertyName, T value, Func<T, ElementCheckResult> rule = null)
         {
             var holder = new ValueHolder<T>(value, rule);
             holder.PropertyChanged += (s, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            Add(new PrimitiveDescriptor<T>(this, propertyName, holder));
             return holder;
+        }
+
+        /// <summary>Adds a descriptor to the element's descriptors and returns it.</summary>
+        protected T Add<T>(T descriptor)
+            where T : IBaseDescriptor
+        {
+            descriptors.Add(descriptor);
+            return descriptor;
+        }
+
+        /// <summary>Returns "<paramref name="prefix"/>1", "2", ... whichever is first not a short name of an owned element.</summary>
+        internal string NewShortName(string prefix)
+        {
+            return Enumerable.Range(1, int.MaxValue).Select(i => prefix + i)
+                .First(name => !owned.OfType<IReferrable>().Any(x => x.ShortName.Value == name));
+        }
+
+        /// <summary>Removes the element from its owner and marks it deleted.</summary>
+        internal void Delete()
+        {
+            owner?.owned.Remove(this);
+            IsDeleted = true;
         }
     }
 
@@ -137,5 +170,25 @@ namespace torneTec.SystemDesk.InMemoryModel
                 .Any(x => x != this && x.ShortName.Value == name);
             return taken ? ElementCheckResult.Failure("The short name '" + name + "' is already used.") : ElementCheckResult.Success();
         }
+    }
+
+    /// <summary>An in-memory referrable with a description and custom attributes.</summary>
+    public abstract class Identifiable : Referrable, IIdentifiable
+    {
+        /// <summary>Creates the element with a short name and a description.</summary>
+        protected Identifiable(BaseElement owner, string shortName, string description)
+            : base(owner, shortName)
+        {
+            Description = Hold("Description", description);
+        }
+
+        /// <summary>Gets the description.</summary>
+        public IPropertyDescriptor<string> Description { get; }
+
+        /// <summary>Gets the custom file attributes.</summary>
+        public CustomAttributeCollection<CustomFileAttribute> CustomFileAttributes { get; } = new CustomAttributeCollection<CustomFileAttribute>();
+
+        /// <summary>Gets the custom string attributes.</summary>
+        public CustomAttributeCollection<CustomStringAttribute> CustomStringAttributes { get; } = new CustomAttributeCollection<CustomStringAttribute>();
     }
 }

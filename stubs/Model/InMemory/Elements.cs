@@ -1,4 +1,4 @@
-// Stand-in for the host's model implementation: an in-memory project with AUTOSAR root, packages and files.
+// Stand-in for the host's model implementation: an in-memory project with AUTOSAR root, packages, signals and files.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,24 +54,49 @@ namespace torneTec.SystemDesk.InMemoryModel
         }
     }
 
-    /// <summary>A package; it can own packages and files.</summary>
-    public class ARPackage : Referrable, IARPackage
+    /// <summary>The order of a value's bytes.</summary>
+    public enum ByteOrderEnum
+    {
+        /// <summary>Big endian.</summary>
+        MostSignificantByteFirst,
+        /// <summary>Little endian.</summary>
+        MostSignificantByteLast,
+        /// <summary>No order: a byte stream.</summary>
+        Opaque
+    }
+
+    /// <summary>
+    /// A package; it can own packages, signals and files. Beside its short name and description it has a property of
+    /// every kind the Advanced tree shows.
+    /// </summary>
+    public class ARPackage : Identifiable, IARPackage
     {
         /// <summary>Creates a package in the owner (the root or a package).</summary>
         public ARPackage(BaseElement owner, string shortName, string description = null)
-            : base(owner, shortName)
+            : base(owner, shortName, description)
         {
-            Description = Hold("Description", description);
+            Hold("Category", (string)null);
+            Hold("Revision", 0);
+            Hold("ByteOrder", ByteOrderEnum.MostSignificantByteFirst);
+            Add(new PrimitiveListDescriptor<string>(this, "Keywords"));
+            Add(new CreateablePropertyDescriptor(this, "MainSignal", typeof(SystemSignal)));
+            Add(new PropertyDescriptor(this, "Content", typeof(SystemSignal), typeof(ARPackage)));
+            Signals = Add(new CreateableListDescriptor(this, "Signals", typeof(SystemSignal)));
+            Add(new ListDescriptor(this, "Elements", typeof(SystemSignal), typeof(ARPackage)));
         }
 
-        /// <summary>Gets the description.</summary>
-        public IPropertyDescriptor<string> Description { get; }
+        /// <summary>Gets the list of the package's signals.</summary>
+        public ICreateableListDescriptor Signals { get; }
+    }
 
-        /// <summary>Gets the custom file attributes.</summary>
-        public CustomAttributeCollection<CustomFileAttribute> CustomFileAttributes { get; } = new CustomAttributeCollection<CustomFileAttribute>();
-
-        /// <summary>Gets the custom string attributes.</summary>
-        public CustomAttributeCollection<CustomStringAttribute> CustomStringAttributes { get; } = new CustomAttributeCollection<CustomStringAttribute>();
+    /// <summary>A signal: an identifiable element that is not a package.</summary>
+    public class SystemSignal : Identifiable
+    {
+        /// <summary>Creates a signal in the owner.</summary>
+        public SystemSignal(BaseElement owner, string shortName, string description = null)
+            : base(owner, shortName, description)
+        {
+        }
     }
 
     /// <summary>An AUTOSAR file with a location; the location must not be null.</summary>
