@@ -83,10 +83,18 @@ namespace torneTec.SystemDesk.InMemoryModel
             Add(new PropertyDescriptor(this, "Content", typeof(SystemSignal), typeof(ARPackage)));
             Signals = Add(new CreateableListDescriptor(this, "Signals", typeof(SystemSignal)));
             Add(new ListDescriptor(this, "Elements", typeof(SystemSignal), typeof(ARPackage)));
+            BasePackage = Add(new ORPropertyDescriptor(this, "BasePackage", typeof(IARPackage), "AR-PACKAGE"));
+            UsedPackages = Add(new ORListDescriptor(this, "UsedPackages", typeof(IARPackage), "AR-PACKAGE"));
         }
 
         /// <summary>Gets the list of the package's signals.</summary>
         public ICreateableListDescriptor Signals { get; }
+
+        /// <summary>Gets the reference to a base package.</summary>
+        public IORPropertyDescriptor BasePackage { get; }
+
+        /// <summary>Gets the references to used packages.</summary>
+        public IORListDescriptor UsedPackages { get; }
     }
 
     /// <summary>A signal: an identifiable element that is not a package.</summary>
