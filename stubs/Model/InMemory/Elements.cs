@@ -85,6 +85,8 @@ namespace torneTec.SystemDesk.InMemoryModel
             Add(new ListDescriptor(this, "Elements", typeof(SystemSignal), typeof(ARPackage)));
             BasePackage = Add(new ORPropertyDescriptor(this, "BasePackage", typeof(IARPackage), "AR-PACKAGE"));
             UsedPackages = Add(new ORListDescriptor(this, "UsedPackages", typeof(IARPackage), "AR-PACKAGE"));
+            IntroductionRefs = Add(new ORListDescriptor(this, "PackageRef", typeof(IARPackage), "AR-PACKAGE", true));
+            Introduction = Add(new MixedContentDescriptor(this, "Introduction", IntroductionRefs, typeof(SystemSignal)));
         }
 
         /// <summary>Gets the list of the package's signals.</summary>
@@ -95,6 +97,12 @@ namespace torneTec.SystemDesk.InMemoryModel
 
         /// <summary>Gets the references to used packages.</summary>
         public IORListDescriptor UsedPackages { get; }
+
+        /// <summary>Gets the introduction: text, signals and package references.</summary>
+        public IMixedStringContentDescriptor Introduction { get; }
+
+        /// <summary>Gets the package references of the introduction.</summary>
+        public IORListDescriptor IntroductionRefs { get; }
     }
 
     /// <summary>A signal: an identifiable element that is not a package.</summary>
