@@ -1,4 +1,4 @@
-// Stand-in for the host's model implementation: an in-memory project with AUTOSAR root, packages and files.
+// Stand-in for the host's model implementation: an in-memory project with AUTOSAR root, packages, signals and files.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,24 +54,65 @@ namespace torneTec.SystemDesk.InMemoryModel
         }
     }
 
-    /// <summary>A package; it can own packages and files.</summary>
-    public class ARPackage : Referrable, IARPackage
+    /// <summary>The order of a value's bytes.</summary>
+    public enum ByteOrderEnum
+    {
+        /// <summary>Big endian.</summary>
+        MostSignificantByteFirst,
+        /// <summary>Little endian.</summary>
+        MostSignificantByteLast,
+        /// <summary>No order: a byte stream.</summary>
+        Opaque
+    }
+
+    /// <summary>
+    /// A package; it can own packages, signals and files. Beside its short name and description it has a property of
+    /// every kind the Advanced tree shows.
+    /// </summary>
+    public class ARPackage : Identifiable, IARPackage
     {
         /// <summary>Creates a package in the owner (the root or a package).</summary>
         public ARPackage(BaseElement owner, string shortName, string description = null)
-            : base(owner, shortName)
+            : base(owner, shortName, description)
         {
-            Description = Hold("Description", description);
+            Hold("Category", (string)null);
+            Hold("Revision", 0);
+            Hold("ByteOrder", ByteOrderEnum.MostSignificantByteFirst);
+            Add(new PrimitiveListDescriptor<string>(this, "Keywords"));
+            Add(new CreateablePropertyDescriptor(this, "MainSignal", typeof(SystemSignal)));
+            Add(new PropertyDescriptor(this, "Content", typeof(SystemSignal), typeof(ARPackage)));
+            Signals = Add(new CreateableListDescriptor(this, "Signals", typeof(SystemSignal)));
+            Add(new ListDescriptor(this, "Elements", typeof(SystemSignal), typeof(ARPackage)));
+            BasePackage = Add(new ORPropertyDescriptor(this, "BasePackage", typeof(IARPackage), "AR-PACKAGE"));
+            UsedPackages = Add(new ORListDescriptor(this, "UsedPackages", typeof(IARPackage), "AR-PACKAGE"));
+            IntroductionRefs = Add(new ORListDescriptor(this, "PackageRef", typeof(IARPackage), "AR-PACKAGE", true));
+            Introduction = Add(new MixedContentDescriptor(this, "Introduction", IntroductionRefs, typeof(SystemSignal)));
         }
 
-        /// <summary>Gets the description.</summary>
-        public IPropertyDescriptor<string> Description { get; }
+        /// <summary>Gets the list of the package's signals.</summary>
+        public ICreateableListDescriptor Signals { get; }
 
-        /// <summary>Gets the custom file attributes.</summary>
-        public CustomAttributeCollection<CustomFileAttribute> CustomFileAttributes { get; } = new CustomAttributeCollection<CustomFileAttribute>();
+        /// <summary>Gets the reference to a base package.</summary>
+        public IORPropertyDescriptor BasePackage { get; }
 
-        /// <summary>Gets the custom string attributes.</summary>
-        public CustomAttributeCollection<CustomStringAttribute> CustomStringAttributes { get; } = new CustomAttributeCollection<CustomStringAttribute>();
+        /// <summary>Gets the references to used packages.</summary>
+        public IORListDescriptor UsedPackages { get; }
+
+        /// <summary>Gets the introduction: text, signals and package references.</summary>
+        public IMixedStringContentDescriptor Introduction { get; }
+
+        /// <summary>Gets the package references of the introduction.</summary>
+        public IORListDescriptor IntroductionRefs { get; }
+    }
+
+    /// <summary>A signal: an identifiable element that is not a package.</summary>
+    public class SystemSignal : Identifiable
+    {
+        /// <summary>Creates a signal in the owner.</summary>
+        public SystemSignal(BaseElement owner, string shortName, string description = null)
+            : base(owner, shortName, description)
+        {
+        }
     }
 
     /// <summary>An AUTOSAR file with a location; the location must not be null.</summary>
@@ -81,10 +122,21 @@ namespace torneTec.SystemDesk.InMemoryModel
         public ARFile(BaseElement owner, Uri uri = null)
             : base(owner)
         {
-            Uri = Hold("Uri", uri, u => u == null ? ElementCheckResult.Failure("The file location must not be empty.") : ElementCheckResult.Success());
+            Uri = Hold("Uri", uri, CheckUri);
         }
 
         /// <summary>Gets the file location.</summary>
         public IPropertyDescriptor<Uri> Uri { get; }
+
+        /// <summary>Returns the failed result of the location rule, if any.</summary>
+        public override IEnumerable<ElementCheckResult> Check()
+        {
+            return new[] { CheckUri(Uri.Value) }.Where(r => !r);
+        }
+
+        private static ElementCheckResult CheckUri(Uri uri)
+        {
+            return uri == null ? ElementCheckResult.Failure("The file location must not be empty.") : ElementCheckResult.Success();
+        }
     }
 }
