@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Media;
 using DevExpress.Utils;
 
 namespace DevExpress.Xpf.Grid
@@ -232,12 +233,12 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Gets or sets the owning control's columns.</summary>
         internal IEnumerable<GridColumnBase> Columns { get; set; } = Enumerable.Empty<GridColumnBase>();
 
-        /// <summary>Tells which row, if any, <paramref name="d"/> lies in; a tree row's handle is its node's.</summary>
+        /// <summary>Tells which row, if any, <paramref name="d"/> lies in, a tree row's expander aside; a tree row's handle is its node's.</summary>
         public TableViewHitInfo CalcHitInfo(DependencyObject d)
         {
             var row = d == null ? null : ContainerFromElement(this, d) as GridRow;
             var node = row == null ? null : ItemContainerGenerator.ItemFromContainer(row) as TreeListNode;
-            return row == null
+            return row == null || (d is Visual && node?.Expander != null && node.Expander.IsAncestorOf(d))
                 ? new TableViewHitInfo(TableViewHitTest.None, -1)
                 : new TableViewHitInfo(TableViewHitTest.RowCell, node != null ? node.RowHandle : ItemContainerGenerator.IndexFromContainer(row));
         }

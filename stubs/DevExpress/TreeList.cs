@@ -324,7 +324,7 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Returns the first node whose content is <paramref name="content"/>, null when there is none.</summary>
         public TreeListNode GetNodeByContent(object content)
         {
-            return AllNodes().FirstOrDefault(n => Equals(n.Content, content));
+            return AllNodes().FirstOrDefault(n => ReferenceEquals(n.Content, content));
         }
 
         /// <summary>Expands the node with the given row handle, unless a NodeExpanding handler refuses.</summary>

@@ -209,12 +209,10 @@ namespace torneTec.SystemDesk.InMemoryModel
             return value;
         }
 
-        /// <summary>A new element may be set only while the property is empty.</summary>
+        /// <summary>Returns success: a new element replaces the one held, which is deleted.</summary>
         public ElementCheckResult CheckSetNew()
         {
-            return value == null
-                ? ElementCheckResult.Success()
-                : ElementCheckResult.Failure("'" + PropertyName + "' already holds an element; clear it first.");
+            return ElementCheckResult.Success();
         }
 
         /// <summary>Returns success: the property may always be cleared.</summary>
@@ -289,12 +287,10 @@ namespace torneTec.SystemDesk.InMemoryModel
         /// <summary>Gets the entries.</summary>
         protected List<object> Items { get; } = new List<object>();
 
-        /// <summary>An entry may be removed if it is in the list.</summary>
+        /// <summary>Returns success: an entry may always be removed, and removing one that is not there changes nothing.</summary>
         public ElementCheckResult CheckRemove(object element)
         {
-            return IndexOf(element) < 0
-                ? ElementCheckResult.Failure("'" + element + "' is not in '" + PropertyName + "'.")
-                : ElementCheckResult.Success();
+            return ElementCheckResult.Success();
         }
 
         /// <summary>Removes the entry; an element is deleted from the model.</summary>

@@ -55,13 +55,14 @@ namespace torneTec.SystemDesk.InMemoryModel
         }
 
         /// <summary>
-        /// Finds the element of <see cref="ORefType"/> at the absolute path among the project's elements: accessible
-        /// if found, else defined but not available.
+        /// Finds the element of <see cref="ORefType"/> at the path among the project's elements: accessible if found,
+        /// else defined but not available. A path without a leading '/' is read below its base.
         /// </summary>
         public ObjectReferenceState Resolve(ExportInformation reference)
         {
+            string path = reference.Path.StartsWith("/") ? reference.Path : (reference.Base ?? string.Empty).TrimEnd('/') + "/" + reference.Path;
             IReferrable target = owner.GetProject().Elements.OfType<IReferrable>()
-                .FirstOrDefault(e => ORefType.IsInstanceOfType(e) && PathOf(e) == reference.Path);
+                .FirstOrDefault(e => ORefType.IsInstanceOfType(e) && PathOf(e) == path);
             return new ObjectReferenceState(reference, target, target == null
                 ? ORTargetAccessErrorKind.AUTOSARTargetDefinedButNotAvailable
                 : ORTargetAccessErrorKind.Accessible);
