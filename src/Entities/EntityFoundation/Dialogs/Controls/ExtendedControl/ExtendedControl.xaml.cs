@@ -404,7 +404,13 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             }
 
             // Right expands only a collapsed node that has children; in every other case the key
-            // falls through to the grid, for example to move between cells.
+            // falls through to the grid, for example to move between cells. In a row's text box,
+            // such as a list's filter, Right and Left move the caret.
+            if (e.OriginalSource is TextBoxBase)
+            {
+                return;
+            }
+
             if (e.Key == Key.Right)
             {
                 var selectedNode = focusedRow as ITreeViewModelElement;

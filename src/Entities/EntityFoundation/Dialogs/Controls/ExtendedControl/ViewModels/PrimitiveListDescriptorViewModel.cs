@@ -134,9 +134,9 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 			base.DeleteElement(element);
 
 			PrimitiveListElementViewModel elem = element as PrimitiveListElementViewModel;
-			// A null value is a placeholder that was never written to the model, so it is only
-			// removed from Children. The list collapses once it is empty.
-			if (elem.Value == null)
+			// A null or empty value is a placeholder that was never written to the model, so it is
+			// only removed from Children. The list collapses once it is empty.
+			if (elem.Value == null || string.Empty.Equals(elem.Value))
 			{
 				// an empty nullable value was added and has to be removed from children
 				this.Children.Remove(elem);
