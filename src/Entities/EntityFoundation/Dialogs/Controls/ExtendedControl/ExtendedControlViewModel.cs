@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Security.Permissions;
 using System.Collections.ObjectModel;
@@ -131,9 +132,27 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 			}
 			set
 			{
+				if (dialogViewModel is INotifyPropertyChanged)
+				{
+					((INotifyPropertyChanged)dialogViewModel).PropertyChanged -= DialogViewModel_PropertyChanged;
+				}
+
 				dialogViewModel = value;
 				// IsReadOnly derives from the dialog view model, so its binding is refreshed
-				// whenever the dialog view model is replaced.
+				// whenever the dialog view model is replaced or its own IsReadOnly changes.
+				if (value is INotifyPropertyChanged)
+				{
+					((INotifyPropertyChanged)value).PropertyChanged += DialogViewModel_PropertyChanged;
+				}
+
+				OnPropertyChanged("IsReadOnly");
+			}
+		}
+
+		private void DialogViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == "IsReadOnly")
+			{
 				OnPropertyChanged("IsReadOnly");
 			}
 		}
