@@ -288,11 +288,11 @@ namespace DevExpress.Xpf.Grid
         {
             base.PrepareContainerForItemOverride(element, item);
             var cells = new System.Windows.Controls.Grid();
+            var data = new GridCellData(ToRow(item));
             foreach (var column in Columns)
             {
                 var width = (column as GridColumn)?.Width ?? 0;
                 cells.ColumnDefinitions.Add(new ColumnDefinition { Width = width > 0 ? new GridLength(width) : new GridLength(1, GridUnitType.Star) });
-                var data = new GridCellData(ToRow(item));
                 var binding = column is GridColumn ? ((GridColumn)column).DisplayMemberBinding : new Binding("RowData.Row." + ((TreeListColumn)column).FieldName);
                 UIElement cell = new ContentPresenter { Content = data, ContentTemplate = column.CellTemplate };
                 if (column.CellTemplate == null && binding != null)

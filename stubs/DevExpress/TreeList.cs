@@ -158,7 +158,7 @@ namespace DevExpress.Xpf.Grid
             view.Refresh();
         }
 
-        /// <summary>Builds the child nodes from the source, keeping the nodes of items still there.</summary>
+        /// <summary>Builds the child nodes from the source, keeping the nodes of the very items still there.</summary>
         private void Load()
         {
             var old = Nodes.ToLookup(n => n.Content);
@@ -166,7 +166,7 @@ namespace DevExpress.Xpf.Grid
             Nodes.Clear();
             foreach (var item in source == null ? Enumerable.Empty<object>() : source.Cast<object>())
             {
-                Nodes.Add(old[item].FirstOrDefault(kept.Add) ?? view.CreateNode(item, Level + 1));
+                Nodes.Add(old[item].FirstOrDefault(n => ReferenceEquals(n.Content, item) && kept.Add(n)) ?? view.CreateNode(item, Level + 1));
             }
 
             foreach (var gone in old.SelectMany(n => n).Where(n => !kept.Contains(n)))
