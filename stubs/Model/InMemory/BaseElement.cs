@@ -4,13 +4,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.GeneralTemplateClasses;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using torneTec.SystemDesk.Entities.EntityFoundation.EntityDescriptors;
 
 namespace torneTec.SystemDesk.InMemoryModel
 {
-    /// <summary>Holds a value; <see cref="TrySet"/> sets it if the rule allows it.</summary>
+    /// <summary>Holds a value; <see cref="TrySet"/> sets it unless the rule refuses it with an error.</summary>
     public class ValueHolder<T> : IPropertyDescriptor<T>
     {
         private readonly Func<T, ElementCheckResult> rule;
@@ -34,11 +35,11 @@ namespace torneTec.SystemDesk.InMemoryModel
             return rule == null ? ElementCheckResult.Success() : rule(value);
         }
 
-        /// <summary>Sets the value if the rule allows it and returns the rule's result.</summary>
+        /// <summary>Sets the value unless the rule fails with an error (a warning or info still sets it) and returns the rule's result.</summary>
         public ElementCheckResult TrySet(T value)
         {
             ElementCheckResult result = Check(value);
-            if (result && !Equals(Value, value))
+            if ((result || result.Message.Severity != Severity.Error) && !Equals(Value, value))
             {
                 Value = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
@@ -179,7 +180,7 @@ namespace torneTec.SystemDesk.InMemoryModel
         protected Identifiable(BaseElement owner, string shortName, string description)
             : base(owner, shortName)
         {
-            Description = Hold("Description", description);
+            Description = Hold("Description", description, CheckDescription);
         }
 
         /// <summary>Gets the description.</summary>
@@ -190,5 +191,18 @@ namespace torneTec.SystemDesk.InMemoryModel
 
         /// <summary>Gets the custom string attributes.</summary>
         public CustomAttributeCollection<CustomStringAttribute> CustomStringAttributes { get; } = new CustomAttributeCollection<CustomStringAttribute>();
+
+        /// <summary>Returns the failed results of the short-name and description rules.</summary>
+        public override IEnumerable<ElementCheckResult> Check()
+        {
+            return base.Check().Concat(new[] { CheckDescription(Description.Value) }.Where(r => !r));
+        }
+
+        private static ElementCheckResult CheckDescription(string description)
+        {
+            return description != null && (description.StartsWith(" ") || description.EndsWith(" "))
+                ? ElementCheckResult.Failure("The description starts or ends with a space.", Severity.Warning)
+                : ElementCheckResult.Success();
+        }
     }
 }

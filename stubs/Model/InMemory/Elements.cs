@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Entities.AUTOSAR403.AutosarTopLevelStructure;
 using torneTec.SystemDesk.Entities.AUTOSAR403.GenericStructure.GeneralTemplateClasses;
 using torneTec.SystemDesk.Entities.EntityFoundation;
@@ -103,6 +104,14 @@ namespace torneTec.SystemDesk.InMemoryModel
 
         /// <summary>Gets the package references of the introduction.</summary>
         public IORListDescriptor IntroductionRefs { get; }
+
+        /// <summary>Returns the failed results of the element's rules, and an info if the package has no description.</summary>
+        public override IEnumerable<ElementCheckResult> Check()
+        {
+            return string.IsNullOrEmpty(Description.Value)
+                ? base.Check().Concat(new[] { ElementCheckResult.Failure("The package has no description.", Severity.Info) })
+                : base.Check();
+        }
     }
 
     /// <summary>A signal: an identifiable element that is not a package.</summary>
