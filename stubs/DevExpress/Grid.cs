@@ -1,9 +1,11 @@
 // Stand-in for DevExpress's GridControl and TableView: the grid keeps ItemsSource, Columns and View and shows the
-// view; the view is a list box whose selected row is the focused row, each row one cell per column.
+// view; the view is a list box whose selected row is the focused row, each row one cell per column. A table view
+// focuses its first row whenever it has rows and none is focused.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -365,6 +367,28 @@ namespace DevExpress.Xpf.Grid
         internal override void SetSource(IEnumerable source)
         {
             ItemsSource = source;
+        }
+
+        /// <summary>Focuses the first row when the rows changed and none is focused, also when the focused one left.</summary>
+        protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            FocusFirstRow();
+        }
+
+        /// <summary>Focuses the first row when the focused one was unselected, after telling of the change.</summary>
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            FocusFirstRow();
+        }
+
+        private void FocusFirstRow()
+        {
+            if (SelectedIndex < 0 && Items.Count > 0)
+            {
+                SelectedIndex = 0;
+            }
         }
     }
 
