@@ -204,6 +204,7 @@ namespace DevExpress.Xpf.Grid
     public abstract class DataViewBase : ListBox
     {
         private object focusedRow;
+        private string searchString;
 
         /// <summary>Creates the view; rows take its width, which the columns share.</summary>
         protected DataViewBase()
@@ -217,6 +218,22 @@ namespace DevExpress.Xpf.Grid
 
         /// <summary>Gets or sets whether the columns fill the width.</summary>
         public bool AutoWidth { get; set; }
+
+        /// <summary>Gets or sets the typed search text that the first column's value of a row must contain (case
+        /// ignored; null or empty lets every row pass); setting it filters the rows of a tree list view.</summary>
+        public string SearchString
+        {
+            get
+            {
+                return searchString;
+            }
+
+            set
+            {
+                searchString = value;
+                OnSearchStringChanged();
+            }
+        }
 
         /// <summary>Identifies <see cref="FocusedRow"/>, which binds two-way by default.</summary>
         public static readonly DependencyProperty FocusedRowProperty = DependencyProperty.Register(
@@ -265,6 +282,11 @@ namespace DevExpress.Xpf.Grid
 
         /// <summary>Shows <paramref name="source"/> as the rows; called by the owning control.</summary>
         internal abstract void SetSource(IEnumerable source);
+
+        /// <summary>Filters the rows by <see cref="SearchString"/>; a table view shows every row.</summary>
+        internal virtual void OnSearchStringChanged()
+        {
+        }
 
         /// <summary>Maps a list item to its data row.</summary>
         internal virtual object ToRow(object item)

@@ -1,7 +1,7 @@
 // Stand-in for DevExpress's TreeListControl and TreeListView: the view keeps one TreeListNode per item of its
 // control's ItemsSource (with child nodes along ChildNodesPath), following their collection changes, lists the visible
 // nodes depth first with an expander, keeps the focused node, raises the node events on expand and collapse, and
-// filters the nodes by a criterion through its data provider.
+// filters the nodes by the search string through its data provider.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -219,7 +219,6 @@ namespace DevExpress.Xpf.Grid
         private readonly ObservableCollection<TreeListNode> rows = new ObservableCollection<TreeListNode>();
         private readonly Dictionary<int, TreeListNode> handles = new Dictionary<int, TreeListNode>();
         private TableViewSelectMode multiSelectMode;
-        private string filterCriterion;
         private int nextHandle;
         private int updates;
 
@@ -260,22 +259,6 @@ namespace DevExpress.Xpf.Grid
         public List<TreeListNode> Nodes
         {
             get { return root.Nodes; }
-        }
-
-        /// <summary>Gets or sets the text that the first column's value of a node must contain for the node to pass
-        /// the filter (case ignored; null or empty lets every node pass); setting it filters the nodes.</summary>
-        public string FilterCriterion
-        {
-            get
-            {
-                return filterCriterion;
-            }
-
-            set
-            {
-                filterCriterion = value;
-                Refresh();
-            }
         }
 
         /// <summary>Gets the focused node, null when none.</summary>
@@ -354,6 +337,12 @@ namespace DevExpress.Xpf.Grid
         internal override void SetSource(IEnumerable source)
         {
             root.Follow(source);
+            Refresh();
+        }
+
+        /// <summary>Filters the nodes by the new search text.</summary>
+        internal override void OnSearchStringChanged()
+        {
             Refresh();
         }
 
@@ -586,7 +575,7 @@ namespace DevExpress.Xpf.Grid.TreeList
     }
 
     /// <summary>
-    /// Supplies a tree list view's nodes and decides which pass the view's filter criterion; derived providers
+    /// Supplies a tree list view's nodes and decides which pass the view's search string; derived providers
     /// override the filter steps.
     /// </summary>
     public class TreeListDataProvider
@@ -631,11 +620,11 @@ namespace DevExpress.Xpf.Grid.TreeList
             return !CalcNodeVisibility(node);
         }
 
-        /// <summary>Returns whether <paramref name="node"/> passes the filter: with a criterion, whether the value of
+        /// <summary>Returns whether <paramref name="node"/> passes the filter: with a search string, whether the value of
         /// the first column's field contains it; with none, always true.</summary>
         protected bool CalcNodeVisibility(TreeListNode node)
         {
-            if (string.IsNullOrEmpty(view.FilterCriterion))
+            if (string.IsNullOrEmpty(view.SearchString))
             {
                 return true;
             }
@@ -643,7 +632,7 @@ namespace DevExpress.Xpf.Grid.TreeList
             var column = view.Columns.OfType<TreeListColumn>().FirstOrDefault();
             var property = column == null || node.Content == null ? null : node.Content.GetType().GetProperty(column.FieldName);
             var value = property == null ? null : property.GetValue(node.Content);
-            return value != null && value.ToString().IndexOf(view.FilterCriterion, StringComparison.CurrentCultureIgnoreCase) >= 0;
+            return value != null && value.ToString().IndexOf(view.SearchString, StringComparison.CurrentCultureIgnoreCase) >= 0;
         }
 
         /// <summary>Returns whether a node has the given row handle.</summary>

@@ -211,7 +211,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
         /// </summary>
         private void FilterButtonClick(object sender, RoutedEventArgs e)
         {
-            treeListView.FilterCriterion = filterTextBox.Text;
+            treeListView.SearchString = filterTextBox.Text;
         }
 
         private void TreeViewNodeExpanding(object sender, TreeListNodeAllowEventArgs e)
