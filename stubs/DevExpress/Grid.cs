@@ -1,9 +1,11 @@
 // Stand-in for DevExpress's GridControl and TableView: the grid keeps ItemsSource, Columns and View and shows the
-// view; the view is a list box whose selected row is the focused row, each row one cell per column.
+// view; the view is a list box whose selected row is the focused row, each row one cell per column. A table view
+// focuses its first row whenever it has rows and none is focused.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -202,6 +204,7 @@ namespace DevExpress.Xpf.Grid
     public abstract class DataViewBase : ListBox
     {
         private object focusedRow;
+        private string searchString;
 
         /// <summary>Creates the view; rows take its width, which the columns share.</summary>
         protected DataViewBase()
@@ -215,6 +218,22 @@ namespace DevExpress.Xpf.Grid
 
         /// <summary>Gets or sets whether the columns fill the width.</summary>
         public bool AutoWidth { get; set; }
+
+        /// <summary>Gets or sets the typed search text that the first column's value of a row must contain (case
+        /// ignored; null or empty lets every row pass); setting it filters the rows of a tree list view.</summary>
+        public string SearchString
+        {
+            get
+            {
+                return searchString;
+            }
+
+            set
+            {
+                searchString = value;
+                OnSearchStringChanged();
+            }
+        }
 
         /// <summary>Identifies <see cref="FocusedRow"/>, which binds two-way by default.</summary>
         public static readonly DependencyProperty FocusedRowProperty = DependencyProperty.Register(
@@ -263,6 +282,11 @@ namespace DevExpress.Xpf.Grid
 
         /// <summary>Shows <paramref name="source"/> as the rows; called by the owning control.</summary>
         internal abstract void SetSource(IEnumerable source);
+
+        /// <summary>Filters the rows by <see cref="SearchString"/>; a table view shows every row.</summary>
+        internal virtual void OnSearchStringChanged()
+        {
+        }
 
         /// <summary>Maps a list item to its data row.</summary>
         internal virtual object ToRow(object item)
@@ -365,6 +389,28 @@ namespace DevExpress.Xpf.Grid
         internal override void SetSource(IEnumerable source)
         {
             ItemsSource = source;
+        }
+
+        /// <summary>Focuses the first row when the rows changed and none is focused, also when the focused one left.</summary>
+        protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            FocusFirstRow();
+        }
+
+        /// <summary>Focuses the first row when the focused one was unselected, after telling of the change.</summary>
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            FocusFirstRow();
+        }
+
+        private void FocusFirstRow()
+        {
+            if (SelectedIndex < 0 && Items.Count > 0)
+            {
+                SelectedIndex = 0;
+            }
         }
     }
 
