@@ -404,9 +404,10 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             }
 
             // Right expands only a collapsed node that has children; in every other case the key
-            // falls through to the grid, for example to move between cells. In a row's text box,
-            // such as a list's filter, Right and Left move the caret.
-            if (e.OriginalSource is TextBoxBase)
+            // falls through to the grid, for example to move between cells. In the focused row's
+            // text box, such as a list's filter, Right and Left move the caret; a text box that
+            // kept the focus after Up or Down moved to a row without one does not hold them back.
+            if (e.OriginalSource is TextBoxBase && ((FrameworkElement)e.OriginalSource).DataContext == focusedRow)
             {
                 return;
             }
