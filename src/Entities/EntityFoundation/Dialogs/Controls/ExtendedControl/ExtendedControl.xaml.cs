@@ -325,6 +325,9 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         /// <summary>
         /// Shows a row's in-place editor, the template in the toggle's Tag, in an adorner over the
         /// row's cell when the toggle's edit mode turns on; closing the adorner ends the edit mode.
+        /// When the edit mode ends, the adorner is taken off the layer it was added to, which
+        /// holds it even if the cell has left the tree by then, as when an accepted path rebuilds
+        /// the row.
         /// </summary>
         /// <param name="sender">Specifies the toggle, bound to the edit mode of the row.</param>
         /// <param name="e">Specifies the arguments.</param>
@@ -334,18 +337,16 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             var cell = (FrameworkElement)toggle.TemplatedParent;
             var editor = new ContentPresenter { Content = ((DataTemplate)toggle.Tag).LoadContent(), DataContext = toggle.DataContext };
             var adorner = new FrameworkElementAdorner(editor, cell) { HasPopupBehavior = true };
+            var layer = AdornerLayer.GetAdornerLayer(cell);
+            RoutedEventHandler hide = null;
+            hide = (s, args) =>
+            {
+                toggle.Unchecked -= hide;
+                layer.Remove(adorner);
+            };
+            toggle.Unchecked += hide;
             adorner.Unloaded += (s, args) => toggle.SetCurrentValue(ToggleButton.IsCheckedProperty, false);
-            AdornerLayer.GetAdornerLayer(cell).Add(adorner);
-        }
-
-        /// <summary>
-        /// Removes a row's in-place editor when its edit mode ends.
-        /// </summary>
-        /// <param name="sender">Specifies the toggle, bound to the edit mode of the row.</param>
-        /// <param name="e">Specifies the arguments.</param>
-        private void EditModeToggle_Unchecked(object sender, RoutedEventArgs e)
-        {
-            AdornerBehavior.HideAdorner((FrameworkElement)((ToggleButton)sender).TemplatedParent);
+            layer.Add(adorner);
         }
 
         /// <summary>
