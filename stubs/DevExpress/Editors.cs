@@ -1,6 +1,7 @@
 // Stand-in for DevExpress's WPF editors (BaseEdit, TextEdit, ButtonEdit, ComboBoxEdit, CheckEdit): each hosts the
-// nearest WPF control, keeps its EditValue and raises EditValueChanged and Validate; a text edit keeps to its RegEx
-// mask, a button edit shows its buttons and a combo box edit a drop-down of its items.
+// nearest WPF control, keeps its EditValue, raises EditValueChanged and Validate and shows its binding's error as its
+// tooltip; a text edit keeps to its RegEx mask, a button edit shows its buttons and a combo box edit a drop-down of its
+// items.
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -97,10 +98,19 @@ namespace DevExpress.Xpf.Editors
                 FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                 (d, e) => ((BaseEdit)d).OnEditValueChanged(e.OldValue, e.NewValue)));
 
+        /// <summary>Identifies the content of the editor's current validation error, which follows the errors of its
+        /// bindings, such as that of an EditValue binding with ValidatesOnDataErrors.</summary>
+        private static readonly DependencyProperty BindingErrorProperty = DependencyProperty.Register(
+            "BindingError",
+            typeof(object),
+            typeof(BaseEdit),
+            new PropertyMetadata(null, (d, e) => ((BaseEdit)d).ShowBindingError(e.NewValue)));
+
         /// <summary>Creates the editor; tabbing goes to the hosted control, not to this one.</summary>
         public BaseEdit()
         {
             IsTabStop = false;
+            SetBinding(BindingErrorProperty, new Binding { Path = new PropertyPath("(0)/ErrorContent", Validation.ErrorsProperty), RelativeSource = RelativeSource.Self });
         }
 
         /// <summary>Raised after <see cref="EditValue"/> changed.</summary>
@@ -141,6 +151,29 @@ namespace DevExpress.Xpf.Editors
         {
             EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(oldValue, newValue));
             DoValidate();
+        }
+
+        /// <summary>Shows the editor's current binding error as its tooltip: the text after "ErrorContent=" when the error
+        /// reads "ErrorType=...;ErrorContent=...", else the error itself; without an error the tooltip is what it was
+        /// before. A tooltip set locally stays in force.</summary>
+        private void ShowBindingError(object error)
+        {
+            if (ReadLocalValue(ToolTipProperty) != DependencyProperty.UnsetValue)
+            {
+                return;
+            }
+
+            const string content = ";ErrorContent=";
+            var text = error as string;
+            var start = text != null && text.StartsWith("ErrorType=", StringComparison.Ordinal) ? text.IndexOf(content, StringComparison.Ordinal) : -1;
+            if (error == null)
+            {
+                ClearValue(ToolTipProperty);
+            }
+            else
+            {
+                SetCurrentValue(ToolTipProperty, start < 0 ? error : text.Substring(start + content.Length));
+            }
         }
 
         /// <summary>Passes keyboard focus on to the hosted control.</summary>
