@@ -21,6 +21,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         private Binding validationViewColumnBinding;
 
         /// <summary>
+        /// The width that opening the validation panel added to the dialog, so that closing it
+        /// takes off the same amount after the splitter was dragged.
+        /// </summary>
+        private double addedDialogWidth;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="BaseEntityPropertyViewControl"/> class.
         /// </summary>
         public BaseEntityPropertyViewControl()
@@ -180,7 +186,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                         // interfaces; the empty catch then leaves the panel partly opened.
                         ValidationViewColumn.MinWidth = ((IEntityPropertyViewModel)this.DataContext).ValidationViewMinWidth;
 
-                        ((IBaseViewModel)this.DataContext).DialogWidth += ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        this.addedDialogWidth = ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        ((IBaseViewModel)this.DataContext).DialogWidth += this.addedDialogWidth;
                         ((IBaseViewModel)this.DataContext).DialogMinWidth += ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
                         ValidationListBox.Visibility = Visibility.Visible;
                         ValidationContentSplitter.Visibility = Visibility.Visible;
@@ -190,9 +197,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                 }
                 else
                 {
-                    // Closing subtracts the same sum that opening added, so the
-                    // ValidationViewWidth must not change while the panel is open or the dialog
-                    // width drifts.
+                    // The width takes off what opening added. The minimum takes off the current
+                    // ValidationViewWidth, because its setter moves the minimum with every drag of
+                    // the splitter.
                     try
                     {
                         //WritenBindings in Xaml are not accepted by the binding operations, 
@@ -207,7 +214,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                         ValidationListBox.Visibility = Visibility.Hidden;
                         ValidationContentSplitter.Visibility = Visibility.Hidden;
                         ((IBaseViewModel)this.DataContext).DialogMinWidth -= ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
-                        ((IBaseViewModel)this.DataContext).DialogWidth -= ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        ((IBaseViewModel)this.DataContext).DialogWidth -= this.addedDialogWidth;
 
                     }
                     catch (System.Exception)

@@ -82,9 +82,10 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                 control.deleteButton.Command = (e.NewValue as IBaseGridCollectionViewModel).DeleteElementCommand;
                 control.keyBindingDelete.Command = (e.NewValue as IBaseGridCollectionViewModel).DeleteElementCommand;
                 // A command bound to ElementClicked from outside takes precedence. The view
-                // model's properties command fills the double-click binding and Alt+Enter only
-                // when nothing was bound there first.
-                if (control.ElementClicked == null)
+                // model's properties command fills the double-click binding and Alt+Enter when
+                // nothing was bound there first, or when the previous view model's own command is
+                // there.
+                if (control.ElementClicked == null || (e.OldValue is IBaseGridCollectionViewModel && control.ElementClicked == (e.OldValue as IBaseGridCollectionViewModel).PropertiesElementCommand))
                 {
                     control.ElementClicked = (e.NewValue as IBaseGridCollectionViewModel).PropertiesElementCommand;
                     control.keyBinderProperties.Command = (e.NewValue as IBaseGridCollectionViewModel).PropertiesElementCommand;
@@ -135,6 +136,13 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                 }
                 else
                 {
+                    // After a multi-type source the plain New button comes back in place of the
+                    // combo button.
+                    if (e.OldValue is IMultiGridCollectionViewModel)
+                    {
+                        control.comboNew.Visibility = Visibility.Collapsed;
+                        control.newButton.Visibility = Visibility.Visible;
+                    }
                     control.gridMenuItemNew.Header = "New...";
                     control.gridMenuItemNew.Command = (e.NewValue as IBaseGridCollectionViewModel).NewElementCommand;
                     control.gridContextMenu.Items.Add(control.gridMenuItemNew);
@@ -508,9 +516,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
 			var source = e.OriginalSource as DependencyObject;
 
 			var data = tableView.CalcHitInfo(source); 
-            // Clicks outside a row cell or row indicator remove the menu, so no context menu opens
-            // over headers or empty space.
-            if (!data.InRowCell && data.HitTest != TableViewHitTest.RowIndicator)
+            // With ShowContextMenu off, and on clicks outside a row cell or row indicator, the
+            // menu is removed, so no context menu opens there.
+            if (!this.ShowContextMenu || (!data.InRowCell && data.HitTest != TableViewHitTest.RowIndicator))
             {
                 this.tableView.ContextMenu = null;
                 return;

@@ -22,6 +22,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         private Binding validationViewColumnBinding;
 
         /// <summary>
+        /// The width that opening the validation panel added to the dialog, so that closing it
+        /// takes off the same amount after the splitter was dragged.
+        /// </summary>
+        private double addedDialogWidth;
+
+        /// <summary>
         /// Initializes a new instance of the EntityPropertyViewControl class.
         /// </summary>
         public EntityPropertyViewControl()
@@ -87,7 +93,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                         // 5 splitter add 305. Width grows before the minimum here, and the minimum
                         // drops first on collapse, so the minimum never exceeds the width.
                         this.ValidationViewColumn.MinWidth = ((IEntityPropertyViewModel)this.DataContext).ValidationViewMinWidth;
-                        ((IBaseViewModel)this.DataContext).DialogWidth += ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        this.addedDialogWidth = ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        ((IBaseViewModel)this.DataContext).DialogWidth += this.addedDialogWidth;
                         ((IBaseViewModel)this.DataContext).DialogMinWidth += ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
 
                         this.ValidationListBox.Visibility = Visibility.Visible;
@@ -101,7 +108,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                 else
                 {
                     // The binding is cleared before the width is zeroed, so the zero is not pushed
-                    // back into ValidationViewWidth, which the subtraction below still reads.
+                    // back into ValidationViewWidth, which the minimum's subtraction below still
+                    // reads; its setter moved the minimum with every drag of the splitter. The
+                    // width takes off what opening added.
                     try
                     {
                         // Only collapsed. Remove extended view from grid view!
@@ -112,7 +121,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                         this.ValidationListBox.Visibility = Visibility.Collapsed;
                         this.ValidationContentSplitter.Visibility = Visibility.Collapsed;
                         ((IBaseViewModel)this.DataContext).DialogMinWidth -= ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
-                        ((IBaseViewModel)this.DataContext).DialogWidth -= ((IEntityPropertyViewModel)this.DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        ((IBaseViewModel)this.DataContext).DialogWidth -= this.addedDialogWidth;
                     }
                     catch (Exception)
                     {

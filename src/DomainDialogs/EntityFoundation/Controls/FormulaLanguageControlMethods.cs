@@ -72,7 +72,6 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         // if no label, collapse first column
         control.labelItemRight.Content = string.Empty;
         control.labelItemRight.Margin = new Thickness(0);
-        // Width is only forced to 0 here; setting a label again later does not reset it.
         control.labelItemRight.Width = 0;
       }
       else
@@ -80,6 +79,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         // if there is a label display it and adapt columnwidth to content
         control.labelItemRight.Content = e.NewValue;
         control.labelItemRight.Margin = new Thickness(0, 5, 3, 3);
+        control.labelItemRight.Width = double.NaN;
       }
     }
 
@@ -98,12 +98,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
     {
       FormulaLanguageControl control = (FormulaLanguageControl)d;
 
-      // Ignores the new value, so setting MultiLine to false still switches the box to multi-line
-      // input.
-      control.textBox.TextWrapping = TextWrapping.Wrap;
-      control.textBox.VerticalContentAlignment = VerticalAlignment.Top;
-      control.textBox.VerticalScrollBarVisibility = ScrollBarVisibility.Visible;
-      control.textBox.AcceptsReturn = true;
+      // False switches the box back to single-line input.
+      bool multiLine = (bool)e.NewValue;
+      control.textBox.TextWrapping = multiLine ? TextWrapping.Wrap : TextWrapping.NoWrap;
+      control.textBox.VerticalContentAlignment = multiLine ? VerticalAlignment.Top : VerticalAlignment.Center;
+      control.textBox.VerticalScrollBarVisibility = multiLine ? ScrollBarVisibility.Visible : ScrollBarVisibility.Hidden;
+      control.textBox.AcceptsReturn = multiLine;
     }
 
     private static void IsReadOnlyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -93,6 +93,12 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
 
         private Binding validationViewColumnBinding;
 
+        /// <summary>
+        /// The width that opening the validation panel added to the dialog, so that closing it
+        /// takes off the same amount after the splitter was dragged.
+        /// </summary>
+        private double addedDialogWidth;
+
         //=====================================================================================
         #endregion
 
@@ -216,7 +222,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                         // The casts throw when the DataContext lacks either interface; the catch
                         // then leaves the pane as far as it got.
                         ValidationViewColumn.MinWidth = ((IEntityPropertyViewModel)DataContext).ValidationViewMinWidth;
-                        ((IBaseViewModel)DataContext).DialogWidth += ((IEntityPropertyViewModel)DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        addedDialogWidth = ((IEntityPropertyViewModel)DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        ((IBaseViewModel)DataContext).DialogWidth += addedDialogWidth;
                         ((IBaseViewModel)DataContext).DialogMinWidth += ((IEntityPropertyViewModel)DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
                         ValidationListBox.Visibility = Visibility.Visible;
                         ValidationContentSplitter.Visibility = Visibility.Visible;
@@ -238,7 +245,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                         ValidationListBox.Visibility = Visibility.Hidden;
                         ValidationContentSplitter.Visibility = Visibility.Hidden;
                         ((IBaseViewModel)DataContext).DialogMinWidth -= ((IEntityPropertyViewModel)DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
-                        ((IBaseViewModel)DataContext).DialogWidth -= ((IEntityPropertyViewModel)DataContext).ValidationViewWidth + ValidationContentSplitter.Width;
+                        ((IBaseViewModel)DataContext).DialogWidth -= addedDialogWidth;
                     }
                     catch (Exception)
                     {

@@ -86,7 +86,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
             set { SetValue(IsExpandedProperty, value); }
 		}
 
-		public static readonly DependencyProperty IsExpandedProperty = DependencyProperty.Register("IsExpanded", typeof(object), typeof(FilteredTreeControl), new PropertyMetadata(null, IsExpandedChanged));
+		public static readonly DependencyProperty IsExpandedProperty = DependencyProperty.Register("IsExpanded", typeof(object), typeof(FilteredTreeControl), new PropertyMetadata(false, IsExpandedChanged));
 
         public Brush TreeBorderBackground
         { 

@@ -209,9 +209,25 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                 else //branch with children already exists-->return
                 {
                     // The node is already under its owner, so the rest of the chain above it is
-                    // complete as well.
+                    // complete as well. A leaf whose node was built earlier as the owner of
+                    // another leaf takes its prior selection and checkbox handler now.
                     if(ContainsKey(dict, leafElement) && Dict(dict, leafElement.Owner).Children.Contains(Dict(dict, leafElement)))
-                    { return; }
+                    {
+                        if (isLeaf)
+                        {
+                            var node = Dict(dict, leafElement);
+                            if (SelectedElements.Any(se => se != null && se.SdId == leafElement.SdId) && !SelectedTreeElements.Contains(node))
+                            {
+                                SelectedTreeElements.Add(node);
+                            }
+                            if (SelectionMode == SelectionMode.CheckboxSelection)
+                            {
+                                node.PropertyChanged -= LeafElementIsSelectedChanged;
+                                node.PropertyChanged += LeafElementIsSelectedChanged;
+                            }
+                        }
+                        return;
+                    }
                     AddChildToBranch(Dict(dict, leafElement.Owner), leafElement, isLeaf);
                 }
 

@@ -70,8 +70,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
         public override bool Equals(object obj)
         {
             // A view model counts as equal to its own descriptor object, so a descriptor passed in
-            // can find its node with Equals.
-            if (this.Descriptor == obj || this == obj)
+            // can find its node with Equals; without a descriptor, null is no match.
+            if ((this.Descriptor != null && this.Descriptor == obj) || this == obj)
             {
                 return true;
             }
@@ -92,9 +92,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
         [SuppressMessage("Microsoft.Usage", "CA2303:Do not hardcode Locale-specific strings if the class will be localized", Justification = "Level of detail")]
         public override int GetHashCode()
         {
-            // The hash is by instance, while Equals can match other objects, so these view models
-            // do not work as keys in hash-based collections.
-            return base.GetHashCode();
+            // The hash is the descriptor's, as Equals matches by descriptor.
+            return this.Descriptor != null ? this.Descriptor.GetHashCode() : base.GetHashCode();
         }
 
         #endregion [ interface implementation and override ]

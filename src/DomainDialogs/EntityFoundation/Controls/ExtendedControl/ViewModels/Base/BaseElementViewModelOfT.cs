@@ -150,9 +150,14 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
         /// <param name="forceReload">indicates if children should be loaded from the dialog element even if they do exist in the childrenCollection</param>
         public override void LoadChildren(bool forceReload = false)
         {
-            // forceReload adds to the existing children without clearing them first.
+            // forceReload first removes the existing children, so none is added twice.
             if ((!this.IsLoaded && this.Entity != null) || forceReload)
             {
+                if (this.Children.Count > 0)
+                {
+                    this.UnLoadChildren(true);
+                }
+
                 IBaseElement element = this.Entity as IBaseElement;
                 if (element != null)
                 {

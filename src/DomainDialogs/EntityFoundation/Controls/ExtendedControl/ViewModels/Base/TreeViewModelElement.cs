@@ -268,13 +268,13 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
         }
 
         /// <summary>
-        /// Gets a value indicating if any validation errors exist
+        /// Gets a value indicating if any validation errors exist, here or in a loaded child
         /// </summary>
         public bool HasValidationErrors
         {
             get
             {
-                return this.ValidationErrors.Count > 0;
+                return this.ErrorCount > 0;
             }
         }
 
@@ -292,13 +292,13 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
         }
 
         /// <summary>
-        /// Gets a value indicating if any validation warnings exist
+        /// Gets a value indicating if any validation warnings exist, here or in a loaded child
         /// </summary>
         public bool HasValidationWarnings
         {
             get
             {
-                return this.ValidationWarnings.Count > 0;
+                return this.WarningCount > 0;
             }
         }
 

@@ -189,6 +189,11 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
             // value on a view model being torn down.
             this.Descriptor.PropertyChanged -= this.Descriptor_PropertyChanged;
 
+            // The wrapped value is disposed with this view model, as when the descriptor changes.
+            if (this.value != null)
+            {
+                this.value.Dispose();
+            }
             this.value = null;
 
             if (this.setCommand != null)

@@ -99,7 +99,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 				{
 					// Reports the add check if that failed, otherwise the delete check.
 					var usedResultForError = check;
-					if (!check)
+					if (check)
 					{
 						usedResultForError = deleteCheck;
 					}
