@@ -49,6 +49,27 @@ namespace DomainDialogs.Tests
         }
 
         [Fact]
+        public void ARemovedRowIsReportedWhenTheElementSendsNoNotice()
+        {
+            package.CustomStringAttributes.TryAdd(new CustomStringAttribute("A", "1"));
+            package.CustomStringAttributes.TryAdd(new CustomStringAttribute("B", "2"));
+            var grid = new CustomAttributeCollectionViewModel<CustomStringAttribute, StringAttributeWrapper>(
+                package.CustomStringAttributes,
+                item => { package.CustomStringAttributes.TryAdd(item); },
+                item => (bool)package.CustomStringAttributes.TryRemove(item));
+            var changes = new List<NotifyCollectionChangedEventArgs>();
+            grid.CollectionChanged += (sender, e) => changes.Add(e);
+
+            var row = grid.Last();
+            grid.Remove(row);
+
+            var change = Assert.Single(changes);
+            Assert.Equal(NotifyCollectionChangedAction.Remove, change.Action);
+            Assert.Equal(new object[] { row }, change.OldItems);
+            Assert.Equal(1, change.OldStartingIndex);
+        }
+
+        [Fact]
         public void TheFirstRowIsSelectedAndTheCommandsNeedADialog()
         {
             package.CustomStringAttributes.TryAdd(new CustomStringAttribute("A", "1"));

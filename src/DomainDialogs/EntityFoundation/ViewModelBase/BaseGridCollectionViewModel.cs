@@ -171,8 +171,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         /// </summary>
         public void Refresh()
         {
-            // The old wrappers are dropped, but their PropertyChanged subscriptions on the
-            // elements are not removed.
+            // The old wrappers are dropped, and stop listening to their elements.
             this.InitializeInnerCollectionOfEnumerable(enumerable);
             this.OnCollectionReset();
         }
@@ -196,15 +195,19 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             // The model is changed through the delegate first; the wrapper is then removed from
             // the local list whatever the delegate returns.
             removeElement(item.Element);
-            this.innerCollection.IndexOf(item);
+            int index = this.innerCollection.IndexOf(item);
             // The return value only says whether the wrapper was in the local list, not whether
             // the model removal succeeded.
             bool returnvalue = this.innerCollection.Remove(item);
             
-            // Count and indexer notifications are raised, but no CollectionChanged, so bindings
-            // that only listen to CollectionChanged do not see the removal.
+            // A wrapper still in the list is reported as removed at its index. One that a
+            // rebuild from the model's own change notice already dropped was reported then.
             OnPropertyChanged("Count");
             OnPropertyChanged("Item[]");
+            if (returnvalue)
+            {
+                OnCollectionChanged(NotifyCollectionChangedAction.Remove, item, index);
+            }
             return returnvalue;
         }
 
@@ -328,6 +331,16 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         /// </summary>
         protected void InitializeInnerCollectionOfEnumerable(IEnumerable<TBaseElement> enumerable)
         {
+            // The old wrappers stop listening to their elements before they are dropped.
+            foreach (TElementWrapper item in innerCollection)
+            {
+                var oldWrapper = (object)item as ElementWrapperBase<TBaseElement>;
+                if (oldWrapper != null && oldWrapper.Element is INotifyPropertyChanged)
+                {
+                    ((INotifyPropertyChanged)oldWrapper.Element).PropertyChanged -= oldWrapper.OnPropertyChanged;
+                }
+            }
+
             // Clearing first means a null sequence leaves an empty grid rather than stale rows.
             innerCollection.Clear();
             if (enumerable != null)

@@ -436,6 +436,24 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             return null;
         }
 
+        /// <summary>
+        /// Takes the custom attribute grids off the element's collections, so the element no
+        /// longer holds this view model once the dialog is closed.
+        /// </summary>
+        public override void BeforeClosingDialog()
+        {
+            if (this.customFileAttributes != null)
+            {
+                ((INotifyCollectionChanged)this.Element.CustomFileAttributes).CollectionChanged -= this.customFileAttributes.OnCollectionChanged;
+            }
+            if (this.customStringAttributes != null)
+            {
+                ((INotifyCollectionChanged)this.Element.CustomStringAttributes).CollectionChanged -= this.customStringAttributes.OnCollectionChanged;
+            }
+
+            base.BeforeClosingDialog();
+        }
+
         #region Interface implementation
 
         public void SetElement(IIdentifiable element)

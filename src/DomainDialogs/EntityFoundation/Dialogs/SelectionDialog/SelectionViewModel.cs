@@ -441,8 +441,10 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
             {
                 elementDoubleClickCommand.Dispose();
             }
-            // Dropping the preview view model and unbinding the property control lets the closed
-            // dialog release the focused element.
+            // The preview's dialog lifecycle is ended first. Dropping the preview view model and
+            // unbinding the property control then lets the closed dialog release the focused
+            // element.
+            this.BeforeClosingSelectedElementDialog();
             selectedElementViewModel = null;
             PropertyTabControl.DataContext = null;
             PropertyTabControl = null;
@@ -592,9 +594,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
         /// </summary>
         protected virtual void OnElementDoubleClicked()
         {
-            // In single selection a double-click does not confirm; it only takes effect in
-            // CheckboxSelection or MultiSelection mode.
-            if (this.SelectionMode == SelectionMode.CheckboxSelection || this.SelectionMode == SelectionMode.MultiSelection)
+            // A double-click confirms in SingleSelection and MultiSelection mode; in
+            // CheckboxSelection mode it does not.
+            if (this.SelectionMode == SelectionMode.SingleSelection || this.SelectionMode == SelectionMode.MultiSelection)
             {
                 OnOkButtonClicked();
             }
