@@ -245,10 +245,16 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
 		private void Initialize()
 		{
+			// Removed first, so a second element subscribes no second handler.
+			DialogViewModel.BeforeClosingDialogEvent -= new EventHandler(DialogViewModel_BeforeClosing);
 			DialogViewModel.BeforeClosingDialogEvent += new EventHandler(DialogViewModel_BeforeClosing);
 
 			if (Element != null)
 			{
+				// The children of a replaced element are disposed before the new ones are built.
+				foreach (ITreeViewModelElement item in this.Items)
+					item.Dispose();
+
 				// A new collection replaces the old one so that the Items change notification
 				// rebinds the view.
 				this.Items = new ObservableCollection<ITreeViewModelElement>();

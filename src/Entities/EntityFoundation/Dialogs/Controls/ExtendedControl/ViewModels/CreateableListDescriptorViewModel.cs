@@ -56,6 +56,11 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             base.DeleteElement(obj);
 
             var element = obj as IBaseElementViewModel;
+            if (element == null)
+            {
+                return;
+            }
+
             // The check and the removal both use the entity behind the view model, not the view
             // model itself.
             var result = this.Descriptor.CheckRemove(element.GetEntity());

@@ -100,6 +100,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 			{
 				this.elementChooseEditMode = value;
 				this.OnPropertyChanged("ElementChooseEditMode");
+				this.OnPropertyChanged("IsPopupOpened");
 			}
 		}
 
@@ -180,6 +181,11 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         {
 	        base.DeleteElement(element);
 	        var viewModel = element as IBaseElementViewModel;
+	        // Without a selected element there is nothing to delete.
+	        if (viewModel == null)
+	        {
+	            return;
+	        }
 
 	        // The entity behind the element view model is passed to both the check and the
 	        // removal.

@@ -176,7 +176,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         public bool ElementChooseEditMode
         {
             get { return elementChooseEditMode; }
-            set { elementChooseEditMode = value; OnPropertyChanged("ElementChooseEditMode"); }
+            set { elementChooseEditMode = value; OnPropertyChanged("ElementChooseEditMode"); OnPropertyChanged("IsPopupOpened"); }
         }
 
         /// <summary>
@@ -446,6 +446,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             if (element.IsEmpty)
             {
                 Children.Remove(element);
+                element.Dispose();
             }
             else
             {
@@ -592,10 +593,10 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                     orFRame.DescriptorPropertyName = state.ArAttribute;
                     return orFRame;
                 }
-                else if (Descriptor.IsMixedStringContentDescriptor && !string.IsNullOrEmpty(state.StringElement))
+                else if (Descriptor.IsMixedStringContentDescriptor && (!string.IsNullOrEmpty(state.StringElement) || state.ValueElement != null))
                 {
-                    // Because the enclosing check requires a non-empty StringElement, this branch
-                    // always yields a string type and value.
+                    // An entry without a string is shown by its value element and that value's
+                    // type.
                     var type = string.IsNullOrEmpty(state.StringElement) ? state.ValueElement.GetType() : typeof(string);
                     object value = string.IsNullOrEmpty(state.StringElement) ? state.ValueElement : state.StringElement;
 

@@ -322,17 +322,22 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             {
                 return;
             }
+            bool rejected = false;
             foreach (var el in sel)
             {
                     // Each selected element is added on its own, so one rejection does not stop
-                    // the rest. The error state left at the end comes from the last element.
+                    // the rest. A rejection's error stays, even when a later element is accepted.
                     ElementCheckResult res = Descriptor.TryAdd(el);
                     if (res)
                     {
-                        DeleteValidationError("this");
+                        if (!rejected)
+                        {
+                            DeleteValidationError("this");
+                        }
                     }
                     else
                     {
+                        rejected = true;
                         AddValidationError("this", res);
                     }
             }

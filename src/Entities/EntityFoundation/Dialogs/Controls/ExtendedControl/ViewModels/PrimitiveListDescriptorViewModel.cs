@@ -134,6 +134,11 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 			base.DeleteElement(element);
 
 			PrimitiveListElementViewModel elem = element as PrimitiveListElementViewModel;
+			if (elem == null)
+			{
+				return;
+			}
+
 			// A null or empty value is a placeholder that was never written to the model, so it is
 			// only removed from Children. The list collapses once it is empty.
 			if (elem.Value == null || string.Empty.Equals(elem.Value))

@@ -86,6 +86,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             {
                 this.elementChooseEditMode = value;
                 this.OnPropertyChanged("ElementChooseEditMode");
+                this.OnPropertyChanged("IsPopupOpened");
             }
         }
 

@@ -148,8 +148,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
       }
 
       // Return runs the command of the first IsDefault button inside the presented content,
-      // passing the adorner content's DataContext. This only happens when AdornerContent is a
-      // ContentPresenter holding a FrameworkElement.
+      // passing the adorner content's DataContext, when it has a command that can execute. This
+      // only happens when AdornerContent is a ContentPresenter holding a FrameworkElement.
       if (e.Key == Key.Return)
       {
         var contentPresenter = AdornerContent as ContentPresenter;
@@ -157,7 +157,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         {
           FrameworkElement button = LayoutHelper.FindElement(contentPresenter.Content as FrameworkElement, x => x is System.Windows.Controls.Button && ((System.Windows.Controls.Button)x).IsDefault);
 
-          if (button != null && button is System.Windows.Controls.Button)
+          if (button != null && button is System.Windows.Controls.Button && ((System.Windows.Controls.Button)button).Command != null
+              && ((System.Windows.Controls.Button)button).Command.CanExecute(AdornerContent.DataContext))
           {
             button.Focus();
             (button as System.Windows.Controls.Button).Command.Execute(AdornerContent.DataContext);
@@ -360,7 +361,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
       // Keeps the popup 18 units short of the layer's right edge.
       const double rightMargin = 18.0;
-      double availableSpaceforPopup = root.ActualWidth - AdornedElement.TranslatePoint(new Point(0, 0), root).X - rightMargin;
+      // Never below zero, which Size refuses, when the element lies within the margin.
+      double availableSpaceforPopup = Math.Max(0.0, root.ActualWidth - AdornedElement.TranslatePoint(new Point(0, 0), root).X - rightMargin);
 
       return new Size(availableSpaceforPopup, (availableSpaceBelow1 > availableSpaceAbove1) ? availableSpaceBelow1 : availableSpaceAbove1);
     }

@@ -59,9 +59,12 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
         var command = (ICommand)dataGrid.GetValue(RowDoubleClickProperty);
         // Maps the hit row handle to its node so that the node's Content is what the command
-        // receives.
+        // receives; a handle with no node runs nothing.
         var node = dataGrid.GetNodeByRowHandle(e.HitInfo.RowHandle);
-        command.Execute(node.Content);
+        if (node != null)
+        {
+          command.Execute(node.Content);
+        }
       }
     }
 
