@@ -300,9 +300,9 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         /// <param name="e">Specifies the event with the old and new valued.</param>
         private static void SelectedElementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var viewModel = (ExtendedControl)d;
+            var control = (ExtendedControl)d;
             // A value that is not an IBaseElement sets Element to null.
-            viewModel.viewModel.Element = e.NewValue as IBaseElement;
+            control.viewModel.Element = e.NewValue as IBaseElement;
         }
 
         /// <summary>
@@ -312,13 +312,13 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         /// <param name="e">Specifies the event with the old and new valued.</param>
         private static void BaseViewModelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var viewModel = (ExtendedControl)d;
+            var control = (ExtendedControl)d;
             var dialogVM = e.NewValue as IEntityPropertyViewModel;
             // Values that are not IEntityPropertyViewModel, including null, are ignored, so the
             // previous DialogViewModel stays in place.
             if (dialogVM != null)
             {
-                viewModel.viewModel.DialogViewModel = dialogVM;
+                control.viewModel.DialogViewModel = dialogVM;
             }
         }
 
