@@ -337,8 +337,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
     {
       get
       {
-        var list = new ArrayList { AdornerContent };
-        return list.GetEnumerator();
+        return new ArrayList { AdornerContent }.GetEnumerator();
       }
     }
 
@@ -354,17 +353,17 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
    
       // Example: layer height 800 and element top 300 give 500 here and 300 - 10 = 290 below; the
       // larger value, 500, becomes the height.
-      var availableSpaceAbove1 = (root.ActualHeight - AdornedElement.TranslatePoint(new Point(0, 0), root).Y);
-      var availableSpaceBelow = (root.ActualHeight - (root.ActualHeight - AdornedElement.TranslatePoint(new Point(0, 0), root).Y));
+      var availableSpaceBelow = (root.ActualHeight - AdornedElement.TranslatePoint(new Point(0, 0), root).Y);
+      var availableSpaceAbove = (root.ActualHeight - (root.ActualHeight - AdornedElement.TranslatePoint(new Point(0, 0), root).Y));
       const double bottomOffset = 10.0;  
-      double availableSpaceBelow1 = availableSpaceBelow - bottomOffset;
+      double usableSpaceAbove = availableSpaceAbove - bottomOffset;
 
       // Keeps the popup 18 units short of the layer's right edge.
       const double rightMargin = 18.0;
       // Never below zero, which Size refuses, when the element lies within the margin.
       double availableSpaceforPopup = Math.Max(0.0, root.ActualWidth - AdornedElement.TranslatePoint(new Point(0, 0), root).X - rightMargin);
 
-      return new Size(availableSpaceforPopup, (availableSpaceBelow1 > availableSpaceAbove1) ? availableSpaceBelow1 : availableSpaceAbove1);
+      return new Size(availableSpaceforPopup, (usableSpaceAbove > availableSpaceBelow) ? usableSpaceAbove : availableSpaceBelow);
     }
  
     private void CalculateOffsetsAndSize(Size finalSize)
@@ -378,8 +377,6 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
       var availableSpaceAbove = (rootHeight - (rootHeight - relativeTopPosition));
 
       double desiredHeight = AdornerContent.DesiredSize.Height;
-      var desiredWidth =
-          AdornerContent.DesiredSize.Width;
       Width = finalSize.Width;
 
       const double offset = 4.0;
