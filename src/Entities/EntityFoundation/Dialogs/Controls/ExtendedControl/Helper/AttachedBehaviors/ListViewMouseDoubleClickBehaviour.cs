@@ -25,30 +25,30 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
     private static void RowDoubleClickFired(DependencyObject target, DependencyPropertyChangedEventArgs e)
     {
-      var dataGrid = target as ListView;
-      if (dataGrid != null)
+      var listView = target as ListView;
+      if (listView != null)
       {
         // Subscribes only on a null to non-null change and unsubscribes on the reverse. Replacing
         // one command with another keeps the single subscription, and the current command is read
         // at click time.
         if ((e.NewValue != null) && (e.OldValue == null))
         {
-          dataGrid.MouseDoubleClick += RowDoubleClick;
+          listView.MouseDoubleClick += RowDoubleClick;
         }
         else if ((e.NewValue == null) && (e.OldValue != null))
         {
-          dataGrid.MouseDoubleClick -= RowDoubleClick;
+          listView.MouseDoubleClick -= RowDoubleClick;
         }
       }
     }
 
     private static void RowDoubleClick(object sender, MouseButtonEventArgs e)
     {
-      var dataGrid = sender as ListView;
-      if (dataGrid != null)
+      var listView = sender as ListView;
+      if (listView != null)
       {
-        var command = (ICommand)dataGrid.GetValue(RowDoubleClickProperty);
-        command.Execute(dataGrid.SelectedItem);
+        var command = (ICommand)listView.GetValue(RowDoubleClickProperty);
+        command.Execute(listView.SelectedItem);
       }
     }
 
