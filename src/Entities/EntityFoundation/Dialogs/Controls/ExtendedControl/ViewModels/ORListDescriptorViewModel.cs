@@ -102,8 +102,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                         {
                             if (!Children.Any(x => x.Equals(state)))
                             {
-                                ITreeViewModelElement vm = ViewModelCreator.CreateViewModel(this, state, true);
-                                Children.Add(vm);
+                                Children.Add(ViewModelCreator.CreateViewModel(this, state, true));
                             }
                             else
                             {
@@ -189,8 +188,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 //Create new
                 foreach (var state in Descriptor.AUTOSARReferences)
                 {
-                    ITreeViewModelElement vm = ViewModelCreator.CreateViewModel(this, state, true);
-                    Children.Add(vm);
+                    Children.Add(ViewModelCreator.CreateViewModel(this, state, true));
                 }
                 // Set only after every child exists, so later Add and Remove notifications go
                 // through the incremental paths above.

@@ -101,9 +101,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         {
             get
             {
-                var state = Descriptor.AUTOSARReference;
                 // Any access-error kind not listed here gives an empty info text.
-                switch (state.AccessError)
+                switch (Descriptor.AUTOSARReference.AccessError)
                 {
                     case ORTargetAccessErrorKind.Accessible :
                         return Resources.AdvancedTab_ToolTip_TargetAvailable;

@@ -49,8 +49,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
       if (dataGrid != null)
       {
         var command = (ICommand)dataGrid.GetValue(NodeExpandingProperty);
-        TreeListNode node = e.Node;
-        command.Execute(node.Content);
+        command.Execute(e.Node.Content);
       }
     }
 
