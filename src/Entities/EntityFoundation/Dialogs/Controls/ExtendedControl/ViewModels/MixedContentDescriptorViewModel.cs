@@ -100,18 +100,18 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             {
                 if (elementTypesView == null)
                 {
-                    var listS = new List<CreationDelegateWrapper>();
+                    var creationDelegates = new List<CreationDelegateWrapper>();
 
                     foreach (ICreationDelegate element in elementTypes)
                     {
-                        listS.Add(
+                        creationDelegates.Add(
                             new CreationDelegateWrapper(element.TypeName, element.InterfaceType, element.CreateNew,
                                                         element.CheckCreateNew));
                     }
 
                     if (Descriptor.IsMixedStringContentDescriptor)
                     {
-                        listS.Add(
+                        creationDelegates.Add(
                             new CreationDelegateWrapper("String", typeof(string), CreateNewStringContent,
                                                         () => { return ElementCheckResult.Empty; }));
                     }
@@ -121,7 +121,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                     // the descriptor up again by that same name.
                     foreach (var orDescriptor in OwnerElement.Descriptors.Where(x => x.IsMixedContent && x.IsORListDescriptor))
                     {
-                        listS.Add(
+                        creationDelegates.Add(
                             new CreationDelegateWrapper(
                                 orDescriptor.GetGuiPropertyName,null,
                                 CreateNewORContent,
@@ -130,7 +130,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
                     // The filter is attached to the default view of a list local to this getter,
                     // so the view is the only holder of the wrapped entries.
-                    elementTypesView = CollectionViewSource.GetDefaultView(listS);
+                    elementTypesView = CollectionViewSource.GetDefaultView(creationDelegates);
                     elementTypesView.Filter = DoFilterElementTypes;
                 }
                 return elementTypesView;
@@ -306,14 +306,14 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 object element = SelectedElementToAdd.CreateNew();
 
                 //Set path if it is a arpath edit info
-                var orList = element as ObjectReferenceListElement;
-                if (orList != null)
+                var orElement = element as ObjectReferenceListElement;
+                if (orElement != null)
                 {
                     // A new reference row gets the allowed destinations and descriptor name of the
                     // entry that was picked, so later replacements can find its descriptor by
                     // name.
-                    orList.ARPathEditInfo.PossibleDests = GetDescriptorByName(SelectedElementToAdd.TypeName).PossibleDests;
-                    orList.DescriptorPropertyName = SelectedElementToAdd.TypeName;
+                    orElement.ARPathEditInfo.PossibleDests = GetDescriptorByName(SelectedElementToAdd.TypeName).PossibleDests;
+                    orElement.DescriptorPropertyName = SelectedElementToAdd.TypeName;
                 }
 
                 DeleteValidationError("this");
@@ -335,7 +335,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             }
             else if (obj is ObjectReferenceListElement)
             {
-                var orList = obj as ObjectReferenceListElement;
+                var orElement = obj as ObjectReferenceListElement;
                 // References with an Important access error are skipped, because such entries are
                 // never shown as reference rows.
                 removeElement = Descriptor.MixedContentElements.FirstOrDefault(x => x.ObjectReference.AccessError != ORTargetAccessErrorKind.Important && obj.Equals(x.ObjectReference));
@@ -343,8 +343,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 // the view model is removed.
                 if (removeElement == null)
                 {
-                    Children.Remove(orList);
-                    orList.Dispose();
+                    Children.Remove(orElement);
+                    orElement.Dispose();
                     if (!Children.Any())
                         IsExpanded = false;
                 }
@@ -394,8 +394,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         /// </summary>
         private object CreateNewORContent()
         {
-            var orList = ViewModelCreator.CreateEmptyMixedContentObjectReferenceElementViewModel(this);
-            Children.Add(orList);
+            var orElement = ViewModelCreator.CreateEmptyMixedContentObjectReferenceElementViewModel(this);
+            Children.Add(orElement);
 
             if (IsLoaded)
             {
@@ -412,7 +412,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 LoadChildren();
             }
 
-            return orList;
+            return orElement;
         }
 
         /// <summary>
@@ -581,17 +581,17 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 // error is Important; only then are they tried as strings.
                 if (state.ObjectReference.AccessError != ORTargetAccessErrorKind.Important)
                 {
-                    var orFRame = ViewModelCreator.CreateViewModel(this, state.ObjectReference) as ObjectReferenceListElement;
+                    var orElement = ViewModelCreator.CreateViewModel(this, state.ObjectReference) as ObjectReferenceListElement;
                     // Entries of a mixed reference property have no reference list descriptor of
                     // that name, so they keep the destinations they were created with.
                     var orList = GetDescriptorByName(state.ArAttribute);
                     if (orList != null)
                     {
-                        orFRame.ARPathEditInfo.PossibleDests = orList.PossibleDests;
+                        orElement.ARPathEditInfo.PossibleDests = orList.PossibleDests;
                     }
 
-                    orFRame.DescriptorPropertyName = state.ArAttribute;
-                    return orFRame;
+                    orElement.DescriptorPropertyName = state.ArAttribute;
+                    return orElement;
                 }
                 else if (Descriptor.IsMixedStringContentDescriptor && (!string.IsNullOrEmpty(state.StringElement) || state.ValueElement != null))
                 {
