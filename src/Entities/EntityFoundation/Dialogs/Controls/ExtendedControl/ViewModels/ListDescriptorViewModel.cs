@@ -151,16 +151,16 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
 	        // Adding uses the type picked in the popup; with nothing picked the call does nothing
 	        // and sets no error.
-	        var descriptor = this.SelectedElementToAdd;
-	        if (descriptor == null)
+	        var elementType = this.SelectedElementToAdd;
+	        if (elementType == null)
 	        {
 	            return;
 	        }
 
-	        var result = descriptor.CheckCreateNew();
+	        var result = elementType.CheckCreateNew();
 	        if (result)
 	        {
-	            descriptor.CreateNew();
+	            elementType.CreateNew();
 
 	            this.DeleteValidationError("this");
 	            // Choose mode is left only on success, so after a refusal the popup stays open

@@ -76,8 +76,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
 			set
 			{
-				var val = Descriptor.CheckSet(value);
-				if (val)
+				var result = Descriptor.CheckSet(value);
+				if (result)
 				{
 					Descriptor.Set(value);
 					tempInvalidDescriptorValue = null;
@@ -91,7 +91,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 					// descriptor change.
 					tempInvalidDescriptorValue = value;
 					hasInvalidValue = true;
-					AddValidationError("Value", val);
+					AddValidationError("Value", result);
 				}
 			}
 		}

@@ -150,8 +150,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             {
                 return true;
             }
-            ICreationDelegate entity = obj as ICreationDelegate;
-            return entity != null && entity.TypeName.Contains(this.ElementTypesFilterValue);
+            ICreationDelegate elementType = obj as ICreationDelegate;
+            return elementType != null && elementType.TypeName.Contains(this.ElementTypesFilterValue);
         }
 
         #endregion
