@@ -201,21 +201,21 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                 // The node exists but is not yet linked to its owner's node, as happens when it
                 // was created as a parentless branch on an earlier pass. It is linked now instead
                 // of being duplicated.
-                if (ContainsKey(dict, leafElement) && !(Dict(dict, leafElement.Owner).Children.Contains(Dict(dict, leafElement))) )
+                if (ContainsKey(dict, leafElement) && !(GetTreeElement(dict, leafElement.Owner).Children.Contains(GetTreeElement(dict, leafElement))) )
                 {
-                    Dict(dict, leafElement).Owner = Dict(dict, leafElement.Owner);
-                    Dict(dict, leafElement.Owner).Children.Add(Dict(dict, leafElement));
+                    GetTreeElement(dict, leafElement).Owner = GetTreeElement(dict, leafElement.Owner);
+                    GetTreeElement(dict, leafElement.Owner).Children.Add(GetTreeElement(dict, leafElement));
                 }
                 else //branch with children already exists-->return
                 {
                     // The node is already under its owner, so the rest of the chain above it is
                     // complete as well. A leaf whose node was built earlier as the owner of
                     // another leaf takes its prior selection and checkbox handler now.
-                    if(ContainsKey(dict, leafElement) && Dict(dict, leafElement.Owner).Children.Contains(Dict(dict, leafElement)))
+                    if(ContainsKey(dict, leafElement) && GetTreeElement(dict, leafElement.Owner).Children.Contains(GetTreeElement(dict, leafElement)))
                     {
                         if (isLeaf)
                         {
-                            var node = Dict(dict, leafElement);
+                            var node = GetTreeElement(dict, leafElement);
                             if (SelectedElements.Any(se => se != null && se.SdId == leafElement.SdId) && !SelectedTreeElements.Contains(node))
                             {
                                 SelectedTreeElements.Add(node);
@@ -228,7 +228,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                         }
                         return;
                     }
-                    AddChildToBranch(Dict(dict, leafElement.Owner), leafElement, isLeaf);
+                    AddChildToBranch(GetTreeElement(dict, leafElement.Owner), leafElement, isLeaf);
                 }
 
                 //new Treenode creation ends at this point, best case - element branch already exists, so just add child, but break up
@@ -237,7 +237,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                     // The element has no dedicated view model owned by an IAUTOSAR root, so it
                     // becomes a root. If it already sits in Elements it is added again, because
                     // the preceding return is only taken when it was already linked.
-                    Elements.Add(Dict(dict, leafElement));
+                    Elements.Add(GetTreeElement(dict, leafElement));
                 }
             }
             else
@@ -247,15 +247,15 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                 var branch = AddBranch(leafElement.Owner);
                 if (ContainsKey(dict, leafElement))
                 {
-                    Dict(dict, leafElement).Owner = branch;
-                    branch.Children.Add(Dict(dict, leafElement));
+                    GetTreeElement(dict, leafElement).Owner = branch;
+                    branch.Children.Add(GetTreeElement(dict, leafElement));
                 }else
                  AddChildToBranch(branch, leafElement, isLeaf);
 
                 //new Treenode creation ends at this point, worst case - element has no owner, just add child to list of elements
                 if (leafElement.Owner is IAUTOSAR)
                 {
-                    Elements.Add(Dict(dict, leafElement));
+                    Elements.Add(GetTreeElement(dict, leafElement));
                     return;
                 }
                 //new Treenode creation reduces to single object creation
@@ -270,42 +270,6 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
 
         private void AddChildToBranch(ITreeElementViewModel branch, IBaseElement leafElement, bool isLeaf)
         {
-            ITreeElementViewModel tempViewModel = null;
-            if (leafElement is IReferrable)
-            {
-                tempViewModel = new ReferrableTreeElementViewModel((IReferrable)leafElement);
-            }
-            else
-            {
-                tempViewModel = new BaseElementTreeElementViewModel(leafElement);
-            }
-
-            // only save already existing selection. adding new entries is done in filter control
-            foreach (IBaseElement se in SelectedElements)
-            {
-                if (se != null && se.SdId == leafElement.SdId)
-                {
-                    SelectedTreeElements.Add(tempViewModel);
-                }
-            }
-
-            // Only true leaves take part in checkbox selection. Ancestor nodes created for
-            // structure never change SelectedTreeElements through IsSelected.
-            if (isLeaf && SelectionMode == SelectionMode.CheckboxSelection)
-            {
-                tempViewModel.PropertyChanged += LeafElementIsSelectedChanged;
-            }
-
-            //set reference for backwards navigation (important for searching objects in panels)
-            tempViewModel.Owner = Dict(dict, leafElement.Owner);
-            branch.Children.Add(tempViewModel);
-            // The element is registered last. A duplicate key throws here, but the SdId checks in
-            // CreateLeafElementBranch keep that from happening for already known elements.
-            dict.Add(leafElement, tempViewModel);
-        }
-
-        private ITreeElementViewModel AddBranch(IBaseElement leafElement)
-        {
             ITreeElementViewModel treeElement = null;
             if (leafElement is IReferrable)
             {
@@ -316,20 +280,56 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                 treeElement = new BaseElementTreeElementViewModel(leafElement);
             }
 
+            // only save already existing selection. adding new entries is done in filter control
+            foreach (IBaseElement se in SelectedElements)
+            {
+                if (se != null && se.SdId == leafElement.SdId)
+                {
+                    SelectedTreeElements.Add(treeElement);
+                }
+            }
+
+            // Only true leaves take part in checkbox selection. Ancestor nodes created for
+            // structure never change SelectedTreeElements through IsSelected.
+            if (isLeaf && SelectionMode == SelectionMode.CheckboxSelection)
+            {
+                treeElement.PropertyChanged += LeafElementIsSelectedChanged;
+            }
+
+            //set reference for backwards navigation (important for searching objects in panels)
+            treeElement.Owner = GetTreeElement(dict, leafElement.Owner);
+            branch.Children.Add(treeElement);
+            // The element is registered last. A duplicate key throws here, but the SdId checks in
+            // CreateLeafElementBranch keep that from happening for already known elements.
             dict.Add(leafElement, treeElement);
+        }
+
+        private ITreeElementViewModel AddBranch(IBaseElement element)
+        {
+            ITreeElementViewModel treeElement = null;
+            if (element is IReferrable)
+            {
+                treeElement = new ReferrableTreeElementViewModel((IReferrable)element);
+            }
+            else
+            {
+                treeElement = new BaseElementTreeElementViewModel(element);
+            }
+
+            dict.Add(element, treeElement);
             return treeElement;
         }
 
-        private bool ContainsKey(Dictionary<IBaseElement, ITreeElementViewModel> dict, IBaseElement leafElement)
+        private bool ContainsKey(Dictionary<IBaseElement, ITreeElementViewModel> dict, IBaseElement element)
         {
             // This is a linear scan over all nodes, so building the tree is quadratic in the
             // number of nodes.
-            return dict.Any(treeElementViewModel => treeElementViewModel.Key.SdId == leafElement.SdId);
+            return dict.Any(entry => entry.Key.SdId == element.SdId);
         }
 
-        private ITreeElementViewModel Dict(Dictionary<IBaseElement, ITreeElementViewModel> dict, IBaseElement leafElement)
+        private ITreeElementViewModel GetTreeElement(Dictionary<IBaseElement, ITreeElementViewModel> dict, IBaseElement element)
         {
-            return dict.Where(treeElementViewModel => treeElementViewModel.Key.SdId == leafElement.SdId).Select(treeElementViewModel => treeElementViewModel.Value).FirstOrDefault();
+            return dict.Where(entry => entry.Key.SdId == element.SdId).Select(entry => entry.Value).FirstOrDefault();
         }
 
 
