@@ -113,13 +113,13 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
 				case Controls.FilteredTreeControl.SelectionMode.SingleSelection:
 
 					view.treeListView.MultiSelectMode = TableViewSelectMode.Row;
-					view.treeListColumn1.CellTemplate = (DataTemplate)view.treeListControl.Resources["nodeTemplate"];
+					view.displayNameColumn.CellTemplate = (DataTemplate)view.treeListControl.Resources["nodeTemplate"];
 					break;
 
 				case Controls.FilteredTreeControl.SelectionMode.MultiSelection:
 
 					view.treeListView.MultiSelectMode = TableViewSelectMode.Cell;
-					view.treeListColumn1.CellTemplate = (DataTemplate)view.treeListControl.Resources["nodeTemplate"];
+					view.displayNameColumn.CellTemplate = (DataTemplate)view.treeListControl.Resources["nodeTemplate"];
 					break;
 
 				case Controls.FilteredTreeControl.SelectionMode.CheckboxSelection:
@@ -127,13 +127,13 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
 					view.treeListView.MultiSelectMode = TableViewSelectMode.Row;
 					// Only this template has a CheckEdit, so EditValueChanged is wired only in
 					// checkbox mode.
-					view.treeListColumn1.CellTemplate = (DataTemplate)view.treeListControl.Resources["checkBoxNodeTemplate"];
+					view.displayNameColumn.CellTemplate = (DataTemplate)view.treeListControl.Resources["checkBoxNodeTemplate"];
 					break;
 
 				default:
 
 					view.treeListView.MultiSelectMode = TableViewSelectMode.Cell;
-					view.treeListColumn1.CellTemplate = (DataTemplate)view.treeListControl.Resources["nodeTemplate"];
+					view.displayNameColumn.CellTemplate = (DataTemplate)view.treeListControl.Resources["nodeTemplate"];
 					break;
 			}
 		}
@@ -175,7 +175,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
             // Any other value, null included, leaves the current DataContext in place.
             if (control != null && e.NewValue is FilteredTreeViewModel)
 			{
-				control.DataContext = (FilteredTreeViewModel)e.NewValue;
+				control.DataContext = e.NewValue;
 			}
 		}
 
