@@ -88,9 +88,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.FilteredTr
                 return nodeVisiblePICore;
             }
         }
-        private void SetNodeVisibility(TreeListNode node, bool p)
+        private void SetNodeVisibility(TreeListNode node, bool visible)
         {
-            NodeVisiblePI.SetValue(node, p, null);
+            NodeVisiblePI.SetValue(node, visible, null);
         }
 
         /// <summary>
