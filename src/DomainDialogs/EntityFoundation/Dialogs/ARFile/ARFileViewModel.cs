@@ -77,10 +77,10 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.ARFile
             dialog.Filter = "AUTOSAR File (*.arxml)|*.arxml|All files (*.*)|*.*";
             dialog.FileName = ARFilePath; 
             // ShowDialog returns null or false on cancel; both leave the element unchanged.
-            if ((bool)(dialog.ShowDialog() ?? false))
+            if (dialog.ShowDialog() ?? false)
             {
                 string path = dialog.FileName;
-                String fileName = ((IBaseElement) this.Element).GetProject().File.Value;
+                String fileName = this.Element.GetProject().File.Value;
                 // With no project file the chosen path is stored as picked; otherwise it is stored
                 // relative to the project file.
                 var uri = String.IsNullOrEmpty(fileName) ? null : new Uri(fileName);
