@@ -205,10 +205,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.CustomAttri
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
 
-            Nullable<bool> result = openFileDialog.ShowDialog();
-
             // Cancel or closing the file dialog leaves Value unchanged.
-            if (result == true)
+            if (openFileDialog.ShowDialog() == true)
             {
                 Value = openFileDialog.FileName;
             }
