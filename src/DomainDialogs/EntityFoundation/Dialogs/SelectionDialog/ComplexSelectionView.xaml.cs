@@ -64,24 +64,24 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
         /// <param name="e">EventArgs</param>
         private static void ShowPropertyViewChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ComplexSelectionView sD = (ComplexSelectionView)d;
+            ComplexSelectionView view = (ComplexSelectionView)d;
             if ((bool)e.NewValue)
             {
                 // This restores the 1:5 split from the XAML and its minimum of 300, so showing the
                 // panel again gives the original layout.
-                sD.propertyViewColumn.Width = new GridLength(5, GridUnitType.Star);
-                sD.propertyViewColumn.MinWidth = 300;
-                sD.propertyViewContent.Visibility = Visibility.Visible;
-                sD.gridSplitter.Visibility = Visibility.Visible;
+                view.propertyViewColumn.Width = new GridLength(5, GridUnitType.Star);
+                view.propertyViewColumn.MinWidth = 300;
+                view.propertyViewContent.Visibility = Visibility.Visible;
+                view.gridSplitter.Visibility = Visibility.Visible;
             }
             else
             {
                 // MinWidth must also drop to 0, otherwise the hidden column would still take 300
                 // units of width.
-                sD.propertyViewColumn.Width = new GridLength(0);
-                sD.propertyViewColumn.MinWidth = 0;
-                sD.propertyViewContent.Visibility = Visibility.Collapsed;
-                sD.gridSplitter.Visibility = Visibility.Collapsed;
+                view.propertyViewColumn.Width = new GridLength(0);
+                view.propertyViewColumn.MinWidth = 0;
+                view.propertyViewContent.Visibility = Visibility.Collapsed;
+                view.gridSplitter.Visibility = Visibility.Collapsed;
             }
         }
 
