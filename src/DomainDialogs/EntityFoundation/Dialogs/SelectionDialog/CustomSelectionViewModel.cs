@@ -114,7 +114,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
                 {
                     // Preselected elements are stored as their prefetch originals so they match
                     // the elements the tree is built from.
-                    this.SelectedElements.Add(DialogManager.GetOriginalForPrefetch(currentElement) as IBaseElement);
+                    this.SelectedElements.Add(DialogManager.GetOriginalForPrefetch(currentElement));
                 }
             }
             // A caller without a dialog is attached to the main window instead, so the selection
@@ -136,22 +136,22 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
             {
                 // Requires the caller to be an IEntityPropertyViewModel with a loaded element; the
                 // project root then becomes the tree owner.
-                IAUTOSAR XMLElement = (callerViewModel as IEntityPropertyViewModel).GetElement().GetProject().RootAUTOSAR.Value;
-                IBaseElement XMLPreFetchElement = DialogManager.GetOriginalForPrefetch(XMLElement) as IBaseElement;
+                IAUTOSAR rootElement = (callerViewModel as IEntityPropertyViewModel).GetElement().GetProject().RootAUTOSAR.Value;
+                IBaseElement rootPreFetchElement = DialogManager.GetOriginalForPrefetch(rootElement);
                 // Falls back to the element itself when the dialog manager has no prefetch
                 // original for it.
-                if (XMLPreFetchElement == null)
+                if (rootPreFetchElement == null)
                 {
-                    this.CreateTree(XMLElement);
+                    this.CreateTree(rootElement);
                 }
                 else
                 {
-                    this.CreateTree(XMLPreFetchElement);
+                    this.CreateTree(rootPreFetchElement);
                 }
             }
             else
             {
-                IBaseElement ownerPreFetchElement = DialogManager.GetOriginalForPrefetch(owner) as IBaseElement;
+                IBaseElement ownerPreFetchElement = DialogManager.GetOriginalForPrefetch(owner);
                 if (ownerPreFetchElement == null)
                 {
                     this.CreateTree(owner);
