@@ -105,7 +105,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
             int mainModuleNumber, int subModuleNumber, int contextId)
             where TInterface : class, IReferrable, IEntityId
         {
-            return ShowDialog<TInterface>(callerViewModel, owner, null as IEnumerable<IBaseElement>, mainModuleNumber, subModuleNumber, contextId);
+            return ShowDialog<TInterface>(callerViewModel, owner, null, mainModuleNumber, subModuleNumber, contextId);
         }
 
         /// <summary>
@@ -162,18 +162,16 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
             // gives the title "Select Something".
             DialogTitle = "Select " + typeof(TInterface).Name.Substring(1);
 
-            ComplexSelectionView csv = Dialog as ComplexSelectionView;
-
             // The tree control gets this view model before CreateTree runs, so the tree content is
             // filled into a control that is already wired up.
-            csv.filteredTreeControl.ViewModel = this;
+            (Dialog as ComplexSelectionView).filteredTreeControl.ViewModel = this;
 
             // if the owner is null, the tree should show the AUTOSAR root node
             if (owner == null)
             {
                 // With no owner, the tree starts at the project's AUTOSAR root. The caller must be
                 // an IEntityPropertyViewModel, or this cast throws.
-                IAUTOSAR root = ((IPropertyDescriptor<IAUTOSAR >)(((IEntityPropertyViewModel)callerViewModel).GetElement().GetProject().RootAUTOSAR)).Value;
+                IAUTOSAR root = ((IEntityPropertyViewModel)callerViewModel).GetElement().GetProject().RootAUTOSAR.Value;
                 IBaseElement rootBaseElement = DialogManager.GetOriginalForPrefetch(root);
                 // When no prefetch original exists, the element itself is used, for both the root
                 // and a given owner.
@@ -188,14 +186,14 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
             }
             else
             {
-                IBaseElement selectedElement = DialogManager.GetOriginalForPrefetch(owner);
-                if (selectedElement == null)
+                IBaseElement ownerBaseElement = DialogManager.GetOriginalForPrefetch(owner);
+                if (ownerBaseElement == null)
                 {
                     CreateTree<TInterface>(owner);
                 }
                 else
                 {
-                    CreateTree<TInterface>(selectedElement);
+                    CreateTree<TInterface>(ownerBaseElement);
                 }
             }
             // ShowDialog blocks until the window closes. The cleanup hooks run after that, and
