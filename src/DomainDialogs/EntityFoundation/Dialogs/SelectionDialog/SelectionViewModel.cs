@@ -615,7 +615,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Dialogs.SelectionDi
             {
                 if (currentTreeElement is ReferrableTreeElementViewModel)
                 {
-                    SelectedElements.Add((currentTreeElement as ReferrableTreeElementViewModel).Element as IBaseElement);
+                    SelectedElements.Add((currentTreeElement as ReferrableTreeElementViewModel).Element);
                 }
                 else if (currentTreeElement is BaseElementTreeElementViewModel)
                 {
