@@ -351,7 +351,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
     { 
       var root = AdornerBehavior.GetAdornerLayer(AdornedElement);
    
-      // Example: layer height 800 and element top 300 give 500 here and 300 - 10 = 290 below; the
+      // Example: layer height 800 and element top 300 give 500 below and 300 - 10 = 290 above; the
       // larger value, 500, becomes the height.
       var availableSpaceBelow = (root.ActualHeight - AdornedElement.TranslatePoint(new Point(0, 0), root).Y);
       var availableSpaceAbove = (root.ActualHeight - (root.ActualHeight - AdornedElement.TranslatePoint(new Point(0, 0), root).Y));
