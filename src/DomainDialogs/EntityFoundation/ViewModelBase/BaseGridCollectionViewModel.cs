@@ -334,7 +334,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             // The old wrappers stop listening to their elements before they are dropped.
             foreach (TElementWrapper item in innerCollection)
             {
-                var oldWrapper = (object)item as ElementWrapperBase<TBaseElement>;
+                var oldWrapper = item as ElementWrapperBase<TBaseElement>;
                 if (oldWrapper != null && oldWrapper.Element is INotifyPropertyChanged)
                 {
                     ((INotifyPropertyChanged)oldWrapper.Element).PropertyChanged -= oldWrapper.OnPropertyChanged;
