@@ -215,7 +215,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                     this.customFileAttributes = new CustomAttributeCollectionViewModel<CustomFileAttribute, FileAttributeWrapper>(
                         this.Element.CustomFileAttributes,
                         (CustomFileAttribute item) => { this.Element.CustomFileAttributes.TryAdd(item); },
-                        (CustomFileAttribute item) => (bool)(this.Element.CustomFileAttributes.TryRemove(item))
+                        (CustomFileAttribute item) => this.Element.CustomFileAttributes.TryRemove(item)
                         );
                     ((INotifyCollectionChanged)this.Element.CustomFileAttributes).CollectionChanged += this.customFileAttributes.OnCollectionChanged;
                     
@@ -248,7 +248,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                     this.customStringAttributes = new CustomAttributeCollectionViewModel<CustomStringAttribute, StringAttributeWrapper>(
                         this.Element.CustomStringAttributes,
                         (CustomStringAttribute item) => { this.Element.CustomStringAttributes.TryAdd(item); },
-                        (CustomStringAttribute item) => (bool)(this.Element.CustomStringAttributes.TryRemove(item))
+                        (CustomStringAttribute item) => this.Element.CustomStringAttributes.TryRemove(item)
                         );
                     ((INotifyCollectionChanged)this.Element.CustomStringAttributes).CollectionChanged += this.customStringAttributes.OnCollectionChanged;
 
@@ -464,7 +464,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
 
         public IIdentifiable GetElement()
         {
-            return (IIdentifiable)this.Element;
+            return this.Element;
         }
 
         #endregion
