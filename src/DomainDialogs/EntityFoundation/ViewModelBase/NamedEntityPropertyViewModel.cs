@@ -416,8 +416,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         /// </summary>
         public override Control GetContentControl()
         {
-            TDialog element = new TDialog();
-            IEnumerable children = LogicalTreeHelper.GetChildren(element);
+            TDialog dialog = new TDialog();
+            IEnumerable children = LogicalTreeHelper.GetChildren(dialog);
             foreach (object child in children)
             {
                 if (child is DependencyObject)
@@ -700,24 +700,24 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         private void NewCustomStringAttributeButtonClick(object obj)
         {
             // Create view model for the dialog window
-            ICustomAttributeViewModel customAttributeFileViewModel;
+            ICustomAttributeViewModel customAttributeStringViewModel;
             if (customAttributeTestViewModel == null)
             {
-                customAttributeFileViewModel = new CustomAttributeViewModel();
+                customAttributeStringViewModel = new CustomAttributeViewModel();
             }
             else
             {
-                customAttributeFileViewModel = customAttributeTestViewModel;
+                customAttributeStringViewModel = customAttributeTestViewModel;
             }
 
             CustomStringAttributeView customStringAttributeView = new CustomStringAttributeView();
             customStringAttributeView.Owner = Dialog;
 
             // Show dialog window for adding a custom attribute
-            if (customAttributeFileViewModel.ShowDialog(customStringAttributeView) == true)
+            if (customAttributeStringViewModel.ShowDialog(customStringAttributeView) == true)
             {
                 // Add new found custom attribute to 'new' entity
-                CustomStringAttribute newStringAttr = new CustomStringAttribute(customAttributeFileViewModel.Name, customAttributeFileViewModel.Value);
+                CustomStringAttribute newStringAttr = new CustomStringAttribute(customAttributeStringViewModel.Name, customAttributeStringViewModel.Value);
                 ElementCheckResult result = this.Element.CustomStringAttributes.TryAdd(newStringAttr);
                 if (!result)
                 {
@@ -732,14 +732,14 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         /// </summary>
         private void ShowCustomStringAttributeProperties(object obj)
         {
-            ICustomAttributeViewModel customAttributeFileViewModel;
+            ICustomAttributeViewModel customAttributeStringViewModel;
             if (customAttributeTestViewModel == null)
             {
-                customAttributeFileViewModel = new CustomAttributeViewModel();
+                customAttributeStringViewModel = new CustomAttributeViewModel();
             }
             else
             {
-                customAttributeFileViewModel = customAttributeTestViewModel;
+                customAttributeStringViewModel = customAttributeTestViewModel;
             }
 
             CustomStringAttributeView customStringAttributeView = new CustomStringAttributeView();
@@ -748,10 +748,10 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             if (this.SelectedCustomStringAttribute != null)
             {
                 // Show dialog window for editing a custom attribute
-                if (customAttributeFileViewModel.ShowPropertiesDialog(customStringAttributeView, this.SelectedCustomStringAttribute.Element) == true)
+                if (customAttributeStringViewModel.ShowPropertiesDialog(customStringAttributeView, this.SelectedCustomStringAttribute.Element) == true)
                 {
                     // Add new found custom attribute to 'new' entity
-                    CustomStringAttribute newStringAttr = new CustomStringAttribute(customAttributeFileViewModel.Name, customAttributeFileViewModel.Value);
+                    CustomStringAttribute newStringAttr = new CustomStringAttribute(customAttributeStringViewModel.Name, customAttributeStringViewModel.Value);
                     ElementCheckResult result = this.Element.CustomStringAttributes.CheckAdd(newStringAttr);
                     
                     if (result)
