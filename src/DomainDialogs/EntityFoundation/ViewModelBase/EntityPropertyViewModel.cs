@@ -282,8 +282,6 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
 
         public override Control GetContentControl()
         {
-            Control content = null;
-
             // Builds a throwaway instance of the view only to pull out its
             // EntityPropertyViewControl content; null if none is found among the visual children
             // of its logical children.
@@ -302,14 +300,13 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                         {
                             // Returns the first match; only one level of visual children under
                             // each logical child is searched.
-                            content = ((EntityPropertyViewControl) v).GetAndReleaseContentControl();
-                            return content;
+                            return ((EntityPropertyViewControl) v).GetAndReleaseContentControl();
                         }
                     }
                 }
             }
 
-            return content;
+            return null;
         }
 
         public void SetElement(IBaseElement element)

@@ -160,11 +160,10 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             }
             set
             {
-                Expression<Func<string>> exp = (() => Description);
                 // The value goes through the element's TrySet and is not cached here, so a
                 // rejected value stays out of the model and only the error state records the
                 // result.
-                UpdateErrorState(Element.Description.TrySet(value), exp);
+                UpdateErrorState(Element.Description.TrySet(value), () => Description);
             }
         }
 
