@@ -36,7 +36,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Converters
         return (int)parsedValue;
       }
 
-      return -1;
+      return (int)CseCodeEnum.undefined;
 		}
 
 		#endregion
