@@ -160,11 +160,10 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             }
             set
             {
-                Expression<Func<string>> exp = (() => Description);
                 // The value goes through the element's TrySet and is not cached here, so a
                 // rejected value stays out of the model and only the error state records the
                 // result.
-                UpdateErrorState(Element.Description.TrySet(value), exp);
+                UpdateErrorState(Element.Description.TrySet(value), () => Description);
             }
         }
 
@@ -215,7 +214,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                     this.customFileAttributes = new CustomAttributeCollectionViewModel<CustomFileAttribute, FileAttributeWrapper>(
                         this.Element.CustomFileAttributes,
                         (CustomFileAttribute item) => { this.Element.CustomFileAttributes.TryAdd(item); },
-                        (CustomFileAttribute item) => (bool)(this.Element.CustomFileAttributes.TryRemove(item))
+                        (CustomFileAttribute item) => this.Element.CustomFileAttributes.TryRemove(item)
                         );
                     ((INotifyCollectionChanged)this.Element.CustomFileAttributes).CollectionChanged += this.customFileAttributes.OnCollectionChanged;
                     
@@ -248,7 +247,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
                     this.customStringAttributes = new CustomAttributeCollectionViewModel<CustomStringAttribute, StringAttributeWrapper>(
                         this.Element.CustomStringAttributes,
                         (CustomStringAttribute item) => { this.Element.CustomStringAttributes.TryAdd(item); },
-                        (CustomStringAttribute item) => (bool)(this.Element.CustomStringAttributes.TryRemove(item))
+                        (CustomStringAttribute item) => this.Element.CustomStringAttributes.TryRemove(item)
                         );
                     ((INotifyCollectionChanged)this.Element.CustomStringAttributes).CollectionChanged += this.customStringAttributes.OnCollectionChanged;
 
@@ -416,8 +415,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         /// </summary>
         public override Control GetContentControl()
         {
-            TDialog element = new TDialog();
-            IEnumerable children = LogicalTreeHelper.GetChildren(element);
+            TDialog dialog = new TDialog();
+            IEnumerable children = LogicalTreeHelper.GetChildren(dialog);
             foreach (object child in children)
             {
                 if (child is DependencyObject)
@@ -464,7 +463,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
 
         public IIdentifiable GetElement()
         {
-            return (IIdentifiable)this.Element;
+            return this.Element;
         }
 
         #endregion
@@ -700,24 +699,24 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         private void NewCustomStringAttributeButtonClick(object obj)
         {
             // Create view model for the dialog window
-            ICustomAttributeViewModel customAttributeFileViewModel;
+            ICustomAttributeViewModel customAttributeStringViewModel;
             if (customAttributeTestViewModel == null)
             {
-                customAttributeFileViewModel = new CustomAttributeViewModel();
+                customAttributeStringViewModel = new CustomAttributeViewModel();
             }
             else
             {
-                customAttributeFileViewModel = customAttributeTestViewModel;
+                customAttributeStringViewModel = customAttributeTestViewModel;
             }
 
             CustomStringAttributeView customStringAttributeView = new CustomStringAttributeView();
             customStringAttributeView.Owner = Dialog;
 
             // Show dialog window for adding a custom attribute
-            if (customAttributeFileViewModel.ShowDialog(customStringAttributeView) == true)
+            if (customAttributeStringViewModel.ShowDialog(customStringAttributeView) == true)
             {
                 // Add new found custom attribute to 'new' entity
-                CustomStringAttribute newStringAttr = new CustomStringAttribute(customAttributeFileViewModel.Name, customAttributeFileViewModel.Value);
+                CustomStringAttribute newStringAttr = new CustomStringAttribute(customAttributeStringViewModel.Name, customAttributeStringViewModel.Value);
                 ElementCheckResult result = this.Element.CustomStringAttributes.TryAdd(newStringAttr);
                 if (!result)
                 {
@@ -732,14 +731,14 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
         /// </summary>
         private void ShowCustomStringAttributeProperties(object obj)
         {
-            ICustomAttributeViewModel customAttributeFileViewModel;
+            ICustomAttributeViewModel customAttributeStringViewModel;
             if (customAttributeTestViewModel == null)
             {
-                customAttributeFileViewModel = new CustomAttributeViewModel();
+                customAttributeStringViewModel = new CustomAttributeViewModel();
             }
             else
             {
-                customAttributeFileViewModel = customAttributeTestViewModel;
+                customAttributeStringViewModel = customAttributeTestViewModel;
             }
 
             CustomStringAttributeView customStringAttributeView = new CustomStringAttributeView();
@@ -748,10 +747,10 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             if (this.SelectedCustomStringAttribute != null)
             {
                 // Show dialog window for editing a custom attribute
-                if (customAttributeFileViewModel.ShowPropertiesDialog(customStringAttributeView, this.SelectedCustomStringAttribute.Element) == true)
+                if (customAttributeStringViewModel.ShowPropertiesDialog(customStringAttributeView, this.SelectedCustomStringAttribute.Element) == true)
                 {
                     // Add new found custom attribute to 'new' entity
-                    CustomStringAttribute newStringAttr = new CustomStringAttribute(customAttributeFileViewModel.Name, customAttributeFileViewModel.Value);
+                    CustomStringAttribute newStringAttr = new CustomStringAttribute(customAttributeStringViewModel.Name, customAttributeStringViewModel.Value);
                     ElementCheckResult result = this.Element.CustomStringAttributes.CheckAdd(newStringAttr);
                     
                     if (result)
