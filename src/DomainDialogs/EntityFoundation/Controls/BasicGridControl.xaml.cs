@@ -955,18 +955,18 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         private static void IsReadOnlyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var enabled = (bool)e.NewValue;
-            if (enabled)
+            var isReadOnly = (bool)e.NewValue;
+            if (isReadOnly)
             {
                 control.ElementClicked = null;
                 control.tableView.RowStyle = (Style) control.Grid.Resources["ReadOnlyBackground"];
             }
             // This overrides any earlier IsEnabled*Button values for these buttons, and later
             // calls to those setters override it in turn.
-            control.newButton.IsEnabled = !enabled;
-            control.deleteButton.IsEnabled = !enabled;
-            control.customButton.IsEnabled =! enabled;
-            control.comboNew.IsEnabled = !enabled;
+            control.newButton.IsEnabled = !isReadOnly;
+            control.deleteButton.IsEnabled = !isReadOnly;
+            control.customButton.IsEnabled =! isReadOnly;
+            control.comboNew.IsEnabled = !isReadOnly;
         }
 
         private static void IsEnabledNewButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
