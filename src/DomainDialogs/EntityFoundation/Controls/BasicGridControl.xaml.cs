@@ -112,7 +112,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                     control.comboNew.Visibility = Visibility.Visible;
                     control.newButton.Visibility = Visibility.Collapsed;
                     control.comboNew.ButtonCommand = (e.NewValue as IBaseGridCollectionViewModel).NewElementCommand;
-                    control.comboNew.ItemSource = (e.NewValue as IMultiGridCollectionViewModel).NewTypesList as System.Collections.IEnumerable;
+                    control.comboNew.ItemSource = (e.NewValue as IMultiGridCollectionViewModel).NewTypesList;
                     // First<string>() throws on an empty NewTypesList, so a multi-type source must
                     // offer at least one type.
                     control.comboNew.SelectedItem = (e.NewValue as IMultiGridCollectionViewModel).NewTypesList.First<string>();
