@@ -52,8 +52,7 @@ public partial class AuthorControl
       DependencyPropertyChangedEventArgs e)
     {
       var authorControl = (AuthorControl) d;
-      var newValue = (bool) e.NewValue;
-      authorControl.textAuthor.IsReadOnly = newValue;
+      authorControl.textAuthor.IsReadOnly = (bool) e.NewValue;
     }
     
     /// <summary>

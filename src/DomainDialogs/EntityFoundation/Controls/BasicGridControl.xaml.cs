@@ -923,8 +923,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
             var control = (BasicGridControl)d;
             if ((bool)e.NewValue)
             {
-                var contextMenu = control.FindResource("contextmenu") as ContextMenu;
-                control.tableView.ContextMenu = contextMenu;
+                control.tableView.ContextMenu = control.FindResource("contextmenu") as ContextMenu;
             }
             else
             {
@@ -972,36 +971,31 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         private static void IsEnabledNewButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool) e.NewValue;
-            control.newButton.IsEnabled = isEnabled;
+            control.newButton.IsEnabled = (bool) e.NewValue;
         }
 
         private static void IsEnabledDeleteButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool)e.NewValue;
-            control.deleteButton.IsEnabled = isEnabled;
+            control.deleteButton.IsEnabled = (bool)e.NewValue;
         }
 
         private static void IsEnabledCustomButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool)e.NewValue;
-            control.customButton.IsEnabled = isEnabled;
+            control.customButton.IsEnabled = (bool)e.NewValue;
         }
 
         private static void IsEnabledUpButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool)e.NewValue;
-            control.upButton.IsEnabled = isEnabled;
+            control.upButton.IsEnabled = (bool)e.NewValue;
         }
 
         private static void IsEnabledDownButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool)e.NewValue;
-            control.downButton.IsEnabled = isEnabled;
+            control.downButton.IsEnabled = (bool)e.NewValue;
         }
 
         private static void SelectedObjectChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

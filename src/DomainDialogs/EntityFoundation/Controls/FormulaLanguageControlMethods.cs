@@ -109,8 +109,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
     private static void IsReadOnlyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       FormulaLanguageControl control = (FormulaLanguageControl)d;
-      bool value = (bool)e.NewValue;
-      control.textBox.IsReadOnly = value;
+      control.textBox.IsReadOnly = (bool)e.NewValue;
     }
 
     private static void IsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

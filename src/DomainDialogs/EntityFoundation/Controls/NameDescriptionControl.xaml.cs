@@ -42,8 +42,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
 		private static void IsReadOnlyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
 		{
 			NameDescriptionControl control = (NameDescriptionControl)d;
-			bool newValue = (bool)e.NewValue;
-			control.txtDescription.IsReadOnly = newValue;
+			control.txtDescription.IsReadOnly = (bool)e.NewValue;
 		}
 
         private static void IsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
