@@ -112,7 +112,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                     control.comboNew.Visibility = Visibility.Visible;
                     control.newButton.Visibility = Visibility.Collapsed;
                     control.comboNew.ButtonCommand = (e.NewValue as IBaseGridCollectionViewModel).NewElementCommand;
-                    control.comboNew.ItemSource = (e.NewValue as IMultiGridCollectionViewModel).NewTypesList as System.Collections.IEnumerable;
+                    control.comboNew.ItemSource = (e.NewValue as IMultiGridCollectionViewModel).NewTypesList;
                     // First<string>() throws on an empty NewTypesList, so a multi-type source must
                     // offer at least one type.
                     control.comboNew.SelectedItem = (e.NewValue as IMultiGridCollectionViewModel).NewTypesList.First<string>();
@@ -923,8 +923,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
             var control = (BasicGridControl)d;
             if ((bool)e.NewValue)
             {
-                var contextMenu = control.FindResource("contextmenu") as ContextMenu;
-                control.tableView.ContextMenu = contextMenu;
+                control.tableView.ContextMenu = control.FindResource("contextmenu") as ContextMenu;
             }
             else
             {
@@ -955,53 +954,48 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         private static void IsReadOnlyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var enabled = (bool)e.NewValue;
-            if (enabled)
+            var isReadOnly = (bool)e.NewValue;
+            if (isReadOnly)
             {
                 control.ElementClicked = null;
                 control.tableView.RowStyle = (Style) control.Grid.Resources["ReadOnlyBackground"];
             }
             // This overrides any earlier IsEnabled*Button values for these buttons, and later
             // calls to those setters override it in turn.
-            control.newButton.IsEnabled = !enabled;
-            control.deleteButton.IsEnabled = !enabled;
-            control.customButton.IsEnabled =! enabled;
-            control.comboNew.IsEnabled = !enabled;
+            control.newButton.IsEnabled = !isReadOnly;
+            control.deleteButton.IsEnabled = !isReadOnly;
+            control.customButton.IsEnabled =! isReadOnly;
+            control.comboNew.IsEnabled = !isReadOnly;
         }
 
         private static void IsEnabledNewButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool) e.NewValue;
-            control.newButton.IsEnabled = isEnabled;
+            control.newButton.IsEnabled = (bool) e.NewValue;
         }
 
         private static void IsEnabledDeleteButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool)e.NewValue;
-            control.deleteButton.IsEnabled = isEnabled;
+            control.deleteButton.IsEnabled = (bool)e.NewValue;
         }
 
         private static void IsEnabledCustomButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool)e.NewValue;
-            control.customButton.IsEnabled = isEnabled;
+            control.customButton.IsEnabled = (bool)e.NewValue;
         }
 
         private static void IsEnabledUpButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool)e.NewValue;
-            control.upButton.IsEnabled = isEnabled;
+            control.upButton.IsEnabled = (bool)e.NewValue;
         }
 
         private static void IsEnabledDownButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (BasicGridControl)d;
-            var isEnabled = (bool)e.NewValue;
-            control.downButton.IsEnabled = isEnabled;
+            control.downButton.IsEnabled = (bool)e.NewValue;
         }
 
         private static void SelectedObjectChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
