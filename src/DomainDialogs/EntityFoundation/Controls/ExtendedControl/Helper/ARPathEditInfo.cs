@@ -229,7 +229,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 			// ElementCheckResult converts to Boolean for success. On success, leaving edit mode
 			// also clears the error and reloads the stored values. On failure the message is shown
 			// and edit mode stays on.
-			if ((Boolean)actualARPathResult)
+			if (actualARPathResult)
 			{
 				ARPathEditMode = false;
 			}

@@ -158,7 +158,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
                     this.UnLoadChildren(true);
                 }
 
-                IBaseElement element = this.Entity as IBaseElement;
+                IBaseElement element = this.Entity;
                 if (element != null)
                 {
                     // Children are ordered by descriptor property name, so the tree order does not

@@ -80,7 +80,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 
             if (element != null)
             {
-                IBaseElement orginalElement = this.RootViewModel.DialogViewModel.DialogManager.GetOriginalForPrefetch(element) as IBaseElement;
+                IBaseElement orginalElement = this.RootViewModel.DialogViewModel.DialogManager.GetOriginalForPrefetch(element);
 
                 if (orginalElement != null)
                 {
