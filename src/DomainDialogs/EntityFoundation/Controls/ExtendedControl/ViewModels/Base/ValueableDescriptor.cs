@@ -119,9 +119,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
         protected ValueableDescriptor(IRootViewModel rootViewModel, ITreeViewModelElement owner, TElement descriptor) :
             base(rootViewModel, owner, descriptor)
         {
-            var element = this.Descriptor;
             this.Value =
-                ViewModelCreator.CreateViewModel(this, element.GetValue(), false) as IBaseElementViewModel;
+                ViewModelCreator.CreateViewModel(this, this.Descriptor.GetValue(), false) as IBaseElementViewModel;
             this.Descriptor.PropertyChanged += this.Descriptor_PropertyChanged;
         }
         /// <summary>
@@ -161,9 +160,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
                     this.Value.Dispose();
                     this.Value = null;
                 }
-                var element = this.Descriptor;
                 this.Value =
-                    ViewModelCreator.CreateViewModel(this, element.GetValue(), false) as IBaseElementViewModel;
+                    ViewModelCreator.CreateViewModel(this, this.Descriptor.GetValue(), false) as IBaseElementViewModel;
 
                 // With a new value the node is either reloaded in place or expanded; with no value
                 // it is collapsed so no empty branch stays open.

@@ -338,8 +338,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
         {
             // Always reports Critical, even for an empty text; only an error stored under "this"
             // gives the object-level text.
-            var resultText = this.Error;
-            info.ErrorText = resultText;
+            info.ErrorText = this.Error;
             info.ErrorType = ErrorType.Critical;
         }
 

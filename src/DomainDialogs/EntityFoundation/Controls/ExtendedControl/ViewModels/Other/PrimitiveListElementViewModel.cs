@@ -64,8 +64,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 					finalCheckResult &= deleteCheck;
 				}
 
-				bool isValid = finalCheckResult;
-				if (isValid)
+				if (finalCheckResult)
 				{
 					((ICanSuppressPropertyChangedEvent)Owner).SuppressPropertyChanged = true;
 

@@ -82,9 +82,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 
             // Null is passed through when the dialog is cancelled, so callers must handle a null
             // sequence.
-            var selection = caller.OpenSelectionDialog(DialogViewModel, preselectedElements);
-
-            return selection;
+            return caller.OpenSelectionDialog(DialogViewModel, preselectedElements);
         }
 
         /// <summary>
@@ -169,9 +167,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 
                 // CreateInstance finds the class by its simple name because the generated class
                 // has no namespace.
-                ISelectionDialogCaller caller = results.CompiledAssembly.CreateInstance(className) as ISelectionDialogCaller;
-
-                return caller;
+                return results.CompiledAssembly.CreateInstance(className) as ISelectionDialogCaller;
             }
             return null;
         }
