@@ -106,7 +106,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
             if (type != null && type.FullName != null)
             {
                 // insert nested class syntax only if needed
-                string dialogTypeName = string.Format("complexSelectionDialog.ShowDialog<{0}>(viewModel, null, preselected);", type.FullName.Replace('+', '.'));
+                string showDialogCall = string.Format("complexSelectionDialog.ShowDialog<{0}>(viewModel, null, preselected);", type.FullName.Replace('+', '.'));
 
                 StringBuilder source = new StringBuilder();
                 source.AppendLine("using System;");
@@ -135,7 +135,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 
                 // The generic argument turns the runtime type into a compile-time type argument;
                 // this is the reason code is generated at all.
-                source.AppendFormat("bool? result = {0}", dialogTypeName);
+                source.AppendFormat("bool? result = {0}", showDialogCall);
                 source.AppendLine("if (result.HasValue && result.Value)");
                 source.AppendLine("{");
                 source.AppendLine("return complexSelectionDialog.GetSelectedElements();");
