@@ -21,9 +21,9 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 		/// </summary>
 		/// <param name="objectToReplace">The object to replace.</param>
 		/// <param name="arPath">The ar path.</param>
-		/// <param name="bAse">The b ase.</param>
+		/// <param name="base">The base.</param>
 		/// <param name="dest">The destination.</param>
-		ElementCheckResult ReplaceARPathManually(ObjectReferenceListElement objectToReplace, string arPath, string bAse, string dest);
+		ElementCheckResult ReplaceARPathManually(ObjectReferenceListElement objectToReplace, string arPath, string @base, string dest);
 
 		/// <summary>
 		/// Replaces the AR path by selection.

@@ -56,7 +56,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 
 		#region DepedencyProperties
 		private string arPath;
-		private string bAse;
+		private string @base;
 		private string dest;
 		private IReferrable target;
 		private ORTargetAccessErrorKind accessError;
@@ -106,11 +106,11 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 		{
 			get
 			{
-				return bAse;
+				return @base;
 			}
 			set
 			{
-				bAse = value;
+				@base = value;
 				OnPropertyChanged(@"Base");
 			}
 		}

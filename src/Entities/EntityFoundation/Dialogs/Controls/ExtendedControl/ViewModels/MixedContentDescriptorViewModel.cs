@@ -466,7 +466,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             return ElementCheckResult.Empty;
         }
 
-        public ElementCheckResult ReplaceARPathManually(ObjectReferenceListElement objectToReplace, string arPath, string bAse, string dest)
+        public ElementCheckResult ReplaceARPathManually(ObjectReferenceListElement objectToReplace, string arPath, string @base, string dest)
         {
             var orList = GetDescriptorByName(objectToReplace.DescriptorPropertyName);
             // The old reference is looked up by path, dest and base before anything changes, since
@@ -475,7 +475,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
             // The new path is validated before the old one is removed, so a rejected path leaves
             // the existing reference in place.
-            ElementCheckResult resultAdd = orList.CheckAdd(arPath, dest, bAse);
+            ElementCheckResult resultAdd = orList.CheckAdd(arPath, dest, @base);
             if (!resultAdd)
             {
                 return resultAdd;
@@ -494,7 +494,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                     return resultRemove;
                 }
             }
-            orList.TryAdd(arPath, dest, bAse);
+            orList.TryAdd(arPath, dest, @base);
 
             return ElementCheckResult.Empty;
         }

@@ -205,17 +205,17 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         /// </summary>
         /// <param name="objectToReplace">The ObjectReferenceListElement whose ARPath should be replaced.</param>
         /// <param name="arPath">The new ARPath to set.</param>
-        /// <param name="bAse">The base for the new ARPath.</param>
+        /// <param name="base">The base for the new ARPath.</param>
         /// <param name="dest">The destination for the new ARPath.</param>
         /// <returns>
         /// The result of the ARPath replacement.
         /// </returns>
-        public ElementCheckResult ReplaceARPathManually(ObjectReferenceListElement objectToReplace, string arPath, string bAse, string dest)
+        public ElementCheckResult ReplaceARPathManually(ObjectReferenceListElement objectToReplace, string arPath, string @base, string dest)
         {
             //Get the state that has the corresponding information.
             var state = GetObjectReferenceState(objectToReplace);
             //check
-            var checkRes = Descriptor.CheckAdd(arPath, dest, bAse);
+            var checkRes = Descriptor.CheckAdd(arPath, dest, @base);
             // The new path is checked before the old entry is removed, so a rejected path leaves
             // the list unchanged.
             if (!checkRes)
@@ -232,7 +232,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
             // The result of TryAdd is not examined; Empty is returned even if the add fails after
             // the old entry was removed.
-            Descriptor.TryAdd(arPath, dest, bAse);
+            Descriptor.TryAdd(arPath, dest, @base);
             return ElementCheckResult.Empty;
         }
 
