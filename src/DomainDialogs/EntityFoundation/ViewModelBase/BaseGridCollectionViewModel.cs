@@ -202,8 +202,8 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.ViewModelBase
             
             // A wrapper still in the list is reported as removed at its index. One that a
             // rebuild from the model's own change notice already dropped was reported then.
-            OnPropertyChanged("Count");
-            OnPropertyChanged("Item[]");
+            OnPropertyChanged(CountString);
+            OnPropertyChanged(IndexerName);
             if (returnvalue)
             {
                 OnCollectionChanged(NotifyCollectionChangedAction.Remove, item, index);
