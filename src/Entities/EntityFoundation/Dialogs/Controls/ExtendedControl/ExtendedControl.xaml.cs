@@ -36,7 +36,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         /// <summary>
         /// A value indicating whether any treenode operation is currently in progress.
         /// </summary>
-        private bool nodeoperationInProgress;
+        private bool nodeOperationInProgress;
 
         #region -- dependency properties  -----------------------------------------------------------------------------
 
@@ -143,7 +143,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             // tree element, or while another node operation is running; the last case stops the
             // expand and collapse events from writing back into the view model that raised them.
             var node = this.treeView.GetNodeByContent(updateableViewModel);
-            if (this.nodeoperationInProgress || node == null || updateableViewModel as ITreeViewModelElement == null)
+            if (this.nodeOperationInProgress || node == null || updateableViewModel as ITreeViewModelElement == null)
             {
                 return;
             }
@@ -151,7 +151,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             var updatableNode = updateableViewModel as ITreeViewModelElement;
             // Guard against re-entry: ExpandNode and CollapseNode raise NodeExpanding and
             // NodeCollapsing, and those handlers would otherwise set IsExpanded again.
-            this.nodeoperationInProgress = true;
+            this.nodeOperationInProgress = true;
             if (updatableNode.IsExpanded)
             {
                 this.treeView.ExpandNode(node.RowHandle);
@@ -169,7 +169,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 this.UpdateNodeExpandButtonState(node);
             }
 
-            this.nodeoperationInProgress = false;
+            this.nodeOperationInProgress = false;
         }
 
         /// <summary>
@@ -199,11 +199,11 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
             // The setter raises OnPropertyChanged("IsExpanded"), which calls back into this
             // control; the flag makes that callback return at once.
-            this.nodeoperationInProgress = true;
+            this.nodeOperationInProgress = true;
 
             viewModelElement.IsExpanded = expand;
 
-            this.nodeoperationInProgress = false;
+            this.nodeOperationInProgress = false;
         }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
             // Expansions that this control starts itself are skipped; the view model already holds
             // the state in that case.
-            if (!this.nodeoperationInProgress)
+            if (!this.nodeOperationInProgress)
             {
                 // Setting IsExpanded can change bound data across several rows; the data update
                 // batches those changes into a single refresh.
@@ -476,7 +476,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                 return;
             }
 
-            if (!this.nodeoperationInProgress)
+            if (!this.nodeOperationInProgress)
             {
                 this.UpdateNodeExpandState(e.Node, false);
             }
@@ -486,7 +486,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
         {
             // During an operation started by UpdateNodeExpandState, that method refreshes the
             // buttons itself, so the refresh is skipped here.
-            if (!this.nodeoperationInProgress)
+            if (!this.nodeOperationInProgress)
             {
                 this.UpdateNodeExpandButtonState(e.Node);
             }
@@ -494,7 +494,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
         private void TreeViewNodeExpanded(object sender, TreeListNodeEventArgs e)
         {
-            if (!this.nodeoperationInProgress)
+            if (!this.nodeOperationInProgress)
             {
                 this.extendedTree.BeginDataUpdate();
                 this.UpdateNodeExpandButtonState(e.Node.Nodes);

@@ -211,7 +211,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
                             // Only entries without a matching child are added, so a repeated Add
                             // notification does not duplicate rows.
                             if (!Children.Any(x => x.Equals(state.BaseElement) || x.Equals(state.ObjectReference) || x.Equals(state.StringElement)))
-                                Children.Add(CreateProppertMixedContentViewModel(state));
+                                Children.Add(CreateProperMixedContentViewModel(state));
                         }
                         if (Children.Count > 0)
                         {
@@ -557,7 +557,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             {
                 foreach (var state in Descriptor.MixedContentElements)
                 {
-                    var viewModel = CreateProppertMixedContentViewModel(state);
+                    var viewModel = CreateProperMixedContentViewModel(state);
 
                     if (viewModel != null && !Children.Any(x => x.Equals(viewModel)))
                         Children.Add(viewModel);
@@ -569,7 +569,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
             }
         }
 
-        private ITreeViewModelElement CreateProppertMixedContentViewModel(IMixedContentElement state)
+        private ITreeViewModelElement CreateProperMixedContentViewModel(IMixedContentElement state)
         {
             if (state.BaseElement != null)
             {

@@ -23,7 +23,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 		/// Exposed as SuppressPropertyChanged. Child elements set it around their own remove/add on
 		/// the model.
 		/// </summary>
-		private bool isInternalAddRemoveProceess;
+		private bool isInternalAddRemoveProcess;
 		
 		public Type ValueType
 		{
@@ -32,8 +32,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
 
 		public bool SuppressPropertyChanged
 		{
-			get { return isInternalAddRemoveProceess; }
-			set { isInternalAddRemoveProceess = value; }
+			get { return isInternalAddRemoveProcess; }
+			set { isInternalAddRemoveProcess = value; }
 		}
 
 

@@ -318,7 +318,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
     {
       // Measures against the free space to the right of the adorned element and the larger of the
       // two vertical spans computed below.
-      Size finalSize = GetMaximunAvailableSize(); 
+      Size finalSize = GetMaximumAvailableSize(); 
       AdornerContent.Measure(finalSize);
       return finalSize;
     }
@@ -347,7 +347,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Dialogs.Controls.Extende
       RemoveVisualChild(AdornerContent);
     }
 
-    private Size GetMaximunAvailableSize()
+    private Size GetMaximumAvailableSize()
     { 
       var root = AdornerBehavior.GetAdornerLayer(AdornedElement);
    
