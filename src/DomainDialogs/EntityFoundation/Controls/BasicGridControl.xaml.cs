@@ -604,7 +604,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                     }
                     else
                     {
-                        col.Style = GetPropperStyle(propertyInfo);
+                        col.Style = GetProperStyle(propertyInfo);
                         // IsTextEditable is read only when columns are built. Changing it later
                         // does not touch existing columns, because ElementWrapperTypeChanged adds
                         // columns only once.
@@ -616,7 +616,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
                             col.DisplayMemberBinding = binding;
                             col.AllowEditing = DevExpress.Utils.DefaultBoolean.True;
                             // NavigationStyle belongs to the whole view, so the last text column
-                            // processed decides it. GetPropperStyle also sets Row on every call.
+                            // processed decides it. GetProperStyle also sets Row on every call.
                             tableView.NavigationStyle = GridViewNavigationStyle.Row;
                         }
                         else
@@ -658,7 +658,7 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls
         /// Returns a column style whose trigger swaps the cell template for a grey TextBlock while
         /// the DataContext's IsReadOnly is true. Otherwise the default cell remains.
         /// </summary>
-        private Style GetPropperStyle( PropertyInfo propertyInfo)
+        private Style GetProperStyle( PropertyInfo propertyInfo)
         {
             var binding = new Binding("RowData.Row." + propertyInfo.Name);
             binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;

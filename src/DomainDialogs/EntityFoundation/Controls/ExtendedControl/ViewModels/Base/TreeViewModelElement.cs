@@ -80,11 +80,11 @@ namespace torneTec.SystemDesk.DomainDialogs.EntityFoundation.Controls.ExtendedCo
 
             if (element != null)
             {
-                IBaseElement orginalElement = this.RootViewModel.DialogViewModel.DialogManager.GetOriginalForPrefetch(element);
+                IBaseElement originalElement = this.RootViewModel.DialogViewModel.DialogManager.GetOriginalForPrefetch(element);
 
-                if (orginalElement != null)
+                if (originalElement != null)
                 {
-                    IListDescriptor listDescriptorCopy = orginalElement.Descriptors.FirstOrDefault(x => x.GetGuiPropertyName == descriptor.GetGuiPropertyName) as IListDescriptor;
+                    IListDescriptor listDescriptorCopy = originalElement.Descriptors.FirstOrDefault(x => x.GetGuiPropertyName == descriptor.GetGuiPropertyName) as IListDescriptor;
                     List<IBaseElement> elements = listDescriptorCopy.Cast<IBaseElement>().ToList();
 
                     this.RootViewModel.DialogViewModel.DialogManager.CopyElementsToDialog(elements);
